@@ -1,0 +1,10 @@
+namespace MysticCrusade.StatusMenu
+{
+    /// <summary>
+    /// How much of a party member's profile a popup shows.
+    /// </summary>
+    public enum ProfileDetail
+    {
+        Full, HPMPLevel, HPMPLevelSmall, WeaponArmor
+    }
+}
