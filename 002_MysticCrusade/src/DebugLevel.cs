@@ -5,8 +5,14 @@ namespace MysticCrusade
     /// </summary>
     public enum DebugLevel
     {
-        None,
-        Normal,
-        Full
+        None = 0,
+        Normal = 1,
+        Full = 2,
+        // The names the screens compare against, on the same three steps that LeftControl cycles.
+        Level1 = Normal,
+        Medium = Normal,
+        Debug = Normal,
+        Level2 = Full,
+        Blame = Full
     }
 }

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -10,20 +9,12 @@ using XELibrary;
 using MysticCrusade.Sound;
 using System.Runtime.Serialization.Json;
 using ClassLibrary;
-using MysticCrusade.Items;
 using ClassLibrary.Equipment;
 using ClassLibrary.Spells;
 using ClassLibrary.Interfaces;
 
 namespace MysticCrusade
 {
-    public enum DebugLevel
-    {
-        None = 0,
-        Normal = 1,
-        Full = 2
-    }
-
     /// <summary>
     /// This is the main type for your game.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ClassLibrary;
@@ -218,7 +217,7 @@ namespace MysticCrusade
         {
             if (ramp != null)
             {
-                if (ramp.Type != RampType.Flat)
+                if (ramp.Type != RampType.Straight)
                 {
                     float rotatedX = (float)(xMultiplier * Math.Cos(ramp.Angle) - yMultiplier * Math.Sin(ramp.Angle));
                     yMultiplier = (float)(xMultiplier * Math.Sin(ramp.Angle) + yMultiplier * Math.Cos(ramp.Angle));
@@ -227,15 +226,15 @@ namespace MysticCrusade
 
                 switch (ramp.Type)
                 {
-                    case RampType.Up:
+                    case RampType.TopOnLeft:
                         xMultiplier = xMultiplier > 0 ? xMultiplier * 1.5f : xMultiplier / 1.5f;
                         yMultiplier = xMultiplier > 0 ? yMultiplier * 1.5f : yMultiplier / 1.5f;
                         break;
-                    case RampType.Down:
+                    case RampType.TopOnRight:
                         xMultiplier = xMultiplier > 0 ? xMultiplier / 1.5f : xMultiplier * 1.5f;
                         yMultiplier = xMultiplier > 0 ? yMultiplier / 1.5f : yMultiplier * 1.5f;
                         break;
-                    case RampType.Flat:
+                    case RampType.Straight:
                         yMultiplier = yMultiplier > 0 ? yMultiplier * 1.5f : yMultiplier / 1.5f;
                         break;
                     default:

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics.PackedVector;
 using ClassLibrary.Interfaces;
 using MysticCrusade.InteractiveControl;
 using MysticCrusade.VisualControl;
-using MysticCrusade.Menu;
 
 namespace MysticCrusade
 {

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using MysticCrusade.Props;
 using ClassLibrary;
-using ClassLibrary.Player;
 using ClassLibrary.Equipment;
 using ClassLibrary.Items;
 using ClassLibrary.Interfaces;
@@ -553,7 +552,7 @@ namespace MysticCrusade
                 {
                     UpdateWorldMapPosition(movement);
                 }
-                else if (objectHit != null && objectHit.InteractionType == InteractionType.CollisionInteraction && worldObject == Player)
+                else if (objectHit != null && objectHit.InteractionType == InteractionType.Touch && worldObject == Player)
                 {
                     InteractWith(objectHit);
                 }
@@ -632,7 +631,7 @@ namespace MysticCrusade
                     if (wo is InteractiveObject)
                     {                        
                         InteractiveObject io = (InteractiveObject)wo;
-                        if (io.InteractionType == InteractionType.ButtonInteraction)
+                        if (io.InteractionType == InteractionType.Action)
                         {
                             // The interactive outline is copied before offsetting so the object's
                             // own point list is not changed.
@@ -667,7 +666,7 @@ namespace MysticCrusade
         {
             if (interactiveObject != null)
             {                      
-                if (interactiveObject is Switch)
+                if (interactiveObject is Props.Switch)
                 {
                     // Switches take false, while every other kind receives the world so it can
                     // change it, for example by queueing actions or starting a battle.

@@ -99,7 +99,7 @@ namespace MysticCrusade
 
                 switch (sd.StampDataType)
                 {
-                    case StampDataType.WorldObject:
+                    case StampDataType.Prop:
                         // Stamps with any game action become interactive objects, and the rest
                         // become static. GameActions must not be null here.
                         if (sd.GameActions.Any())

@@ -94,7 +94,7 @@ namespace MysticCrusade
         {
             switch(OnLoad)
             {
-                case GameActionType.Cone:
+                case GameActionType.Hide:
                     IsVisible = false;
                     // Soft cast: a non-NPC is still hidden but keeps its movement settings.
                     Props.NPC npc0 = this as Props.NPC;
@@ -104,7 +104,7 @@ namespace MysticCrusade
                         npc0.AngleOfDirection = 90;
                     }
                     break;
-                case GameActionType.LostBojan:
+                case GameActionType.HideIfCasonIsInParty:
                     // Hard cast: this case requires an NPC and throws otherwise.
                     Props.NPC NPC = (Props.NPC)this;
                     NPC.MovesAroundRandomly = false;
@@ -114,14 +114,14 @@ namespace MysticCrusade
                         IsVisible = false;
                     }
                     break;
-                case GameActionType.MakeExtraCasonVisible:
+                case GameActionType.HideIfLyraIsInParty:
                     if (AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.LyraHasJoinedTheParty == true)
                     {
                         IsVisible = false;
                     }
 
                     break;
-                case GameActionType.DontLoadIfDevilGirlDefeated:
+                case GameActionType.HideIfBossFightIsOver:
                     Props.NPC npc1 = this as Props.NPC;
                     if (npc1 != null && UniqueName == "Boss")
                     {
@@ -134,14 +134,14 @@ namespace MysticCrusade
                     }
                     break;
                 // Hidden first, then shown only once the boss battle is over.
-                case GameActionType.MakeDeathVisibleWhenIfDevilGirlIsDefeated:
+                case GameActionType.ShowIfBossFightIsOver:
                     IsVisible = false;
                     if(AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.BossBattleIsOver == true)
                     {
                         IsVisible = true;
                     }
                     break;
-                case GameActionType.FollowSwordsman:
+                case GameActionType.HideIfDemonFightIsOver:
                     // This and the next case also require an NPC.
                     Props.NPC npc2 = (Props.NPC)this;
                     npc2.MovesAroundRandomly = false;
@@ -151,7 +151,7 @@ namespace MysticCrusade
                         IsVisible = false;
                     }
                     break;
-                case GameActionType.FollowMcNum:
+                case GameActionType.HideIfGildaFightIsOver:
                     Props.NPC npc3 = (Props.NPC)this;
                     npc3.MovesAroundRandomly = false;
                     npc3.AngleOfDirection = 0;

@@ -276,7 +276,7 @@ namespace MysticCrusade.Battle
             foreach (var monster in Monsters)
             {
                 monster.BattleModifiers = monster.BattleModifiers ?? new BattleModifiers();
-                monster.SetMonsterAnimationMode(MonsterAnimationMode.VictoryEntrance);
+                monster.SetMonsterAnimationMode(MonsterAnimationMode.FadeIn);
             }
 
             // Builds the monster menu first because its box positions supply the centres used for
@@ -352,7 +352,7 @@ namespace MysticCrusade.Battle
                 }
             }
 
-            MonsterMenuNavigationHelper.SetStates(menu, horizontalWrapping: false);
+            MonsterMenuNavigationHelper.SetStates(menu, false);
             // No box is highlighted until the selection state chooses one.
             MonsterMenuNavigationHelper.ActiveState = null;
         }
@@ -389,7 +389,7 @@ namespace MysticCrusade.Battle
                 }
             }
 
-            MonsterMenuNavigationHelper.SetStates(menu, horizontalWrapping: false);
+            MonsterMenuNavigationHelper.SetStates(menu, false);
             MonsterMenuNavigationHelper.ActiveState = null;
         }
 
@@ -424,7 +424,7 @@ namespace MysticCrusade.Battle
                 }
             }
 
-            MonsterMenuNavigationHelper.SetStates(menu, horizontalWrapping: false);
+            MonsterMenuNavigationHelper.SetStates(menu, false);
             MonsterMenuNavigationHelper.ActiveState = null;
         }
 
@@ -601,7 +601,7 @@ namespace MysticCrusade.Battle
                     MonsterSelectionBattleState.Draw();
                     foreach (var monster in Monsters)
                     {
-                        if (monster.MonsterAnimationMode == MonsterAnimationMode.Dying)
+                        if (monster.MonsterAnimationMode == MonsterAnimationMode.FadeOut)
                         {
                             monster.Draw(SpriteBatch);
                         }

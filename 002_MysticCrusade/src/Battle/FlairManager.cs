@@ -146,11 +146,11 @@ namespace MysticCrusade.Battle
                     //Trying to hurt a monster
                     if (monster.HP > 0)
                     {
-                        monster.SetMonsterAnimationMode(MonsterAnimationMode.TakeDamage);
+                        monster.SetMonsterAnimationMode(MonsterAnimationMode.Shake);
                     }
                     else
                     {
-                        monster.SetMonsterAnimationMode(MonsterAnimationMode.PerishStart);
+                        monster.SetMonsterAnimationMode(MonsterAnimationMode.FadeOut);
                     }
                 }
             }

@@ -3,6 +3,7 @@ using System.Linq;
 using MysticCrusade.InteractiveControl;
 using Microsoft.Xna.Framework;
 using ClassLibrary.Interfaces;
+using ClassLibrary;
 
 namespace MysticCrusade.Battle
 {
@@ -65,9 +66,9 @@ namespace MysticCrusade.Battle
                     // Set up seleciton states.
                     var selectionStates = new MenuStateGroup[1, 1];
                     var menuStates = new System.Collections.Generic.List<MenuState>();
-                    // Team.Any puts living monsters and living players into the same single group.
-                    if (targetAllItem.TargetsTeam == Team.Monster ||
-                        targetAllItem.TargetsTeam == Team.Any)
+                    // Team.AllTeams puts living monsters and living players into the same single group.
+                    if (targetAllItem.TargetsTeam == Team.OpposingTeam ||
+                        targetAllItem.TargetsTeam == Team.AllTeams)
                     {
                         int visiableMonsters = 0;
                         // Slots are 400 wide and centred on x = 640. For example, with 2 monsters
@@ -84,8 +85,8 @@ namespace MysticCrusade.Battle
                         }
                     }
 
-                    if (targetAllItem.TargetsTeam == Team.Player ||
-                        targetAllItem.TargetsTeam == Team.Any)
+                    if (targetAllItem.TargetsTeam == Team.CurrentTeam ||
+                        targetAllItem.TargetsTeam == Team.AllTeams)
                     {
                         int visiablePlayers = 0;
                         for (int i = 0; i < _battle.StatusDisplayContainer.statusDisplays.Count(); ++i)
@@ -115,7 +116,7 @@ namespace MysticCrusade.Battle
                     _battle.TargetAllMenuNavigationHelper.SetStates(selectionStates, false);
                     _battle.BattleState = _battle.ItemAllSelectionBattleState;
                 }
-                else if (targetOneItem != null && targetOneItem.TargetsTeam == Team.Player)
+                else if (targetOneItem != null && targetOneItem.TargetsTeam == Team.CurrentTeam)
                 {
                     _battle.StatusDisplayContainer.UpdatePlayersForPlayerItemSelection(_battle);
                     _battle.BattleState = _battle.ItemPlayerSelectionBattleState;

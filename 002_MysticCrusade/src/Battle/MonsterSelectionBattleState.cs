@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ClassLibrary;
-using ClassLibrary.Helpers;
 using ClassLibrary.Interfaces;
 
 namespace MysticCrusade.Battle {
@@ -78,9 +77,9 @@ namespace MysticCrusade.Battle {
                     _battle.FlairManager.AddMovingText(attackResult.ToString(), monsterToAttack, Microsoft.Xna.Framework.Color.Red, 0);
                     var attackedMonster = monsterToAttack as Monster;
                     if (attackedMonster.HP > 0) {
-                        attackedMonster.SetMonsterAnimationMode(MonsterAnimationMode.Struck);
+                        attackedMonster.SetMonsterAnimationMode(MonsterAnimationMode.Shake);
                     } else {
-                        attackedMonster.SetMonsterAnimationMode(MonsterAnimationMode.Died);
+                        attackedMonster.SetMonsterAnimationMode(MonsterAnimationMode.FadeOut);
                     }
                 } else {
                     _battle.BattleMessages.Add(String.Format("{0} missed {1}.", attackingPlayer.Name, monsterToAttack.Name));

@@ -183,7 +183,7 @@ namespace MysticCrusade.Battle
                 this._battle.FlairManager.AddMovingText(battleEventInformation);
                 this._battle.BattleMessages.Add(string.Format("{0} Casts {1}!\n{2}", monster.Name, selectedSpell.Name, battleEventInformation.Message));
             }
-            else if (targetOneSpell != null && targetOneSpell.TargetsTeam == Team.Monster)
+            else if (targetOneSpell != null && targetOneSpell.TargetsTeam == Team.CurrentTeam)
             {
                 var target = monster.ChooseWhichMonsterToInteractWith(this._battle.Monsters.ToList().ConvertAll(x => (ICombatant)x)) as Monster;
                 BattleEventInformation battleEventInformation = targetOneSpell.Activate(monster, target);
@@ -229,7 +229,7 @@ namespace MysticCrusade.Battle
                 this._battle.FlairManager.AddMovingText(battleEventInformation);
                 this._battle.BattleMessages.Add(string.Format("{0} Uses {1}!\n{2}", monster.Name, itemCount.Item.Name, battleEventInformation.Message));
             }
-            else if (targetOneItem != null && targetOneItem.TargetsTeam == Team.Monster)
+            else if (targetOneItem != null && targetOneItem.TargetsTeam == Team.CurrentTeam)
             {
                 var target = monster.ChooseWhichMonsterToInteractWith(this._battle.Monsters.ToList().ConvertAll(x => (ICombatant)x)) as Monster;
                 BattleEventInformation battleEventInformation = targetOneItem.Activate(target);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ClassLibrary.Helpers;
 using ClassLibrary;
 using ClassLibrary.Interfaces;
 using Microsoft.Xna.Framework;
@@ -57,8 +56,8 @@ namespace MysticCrusade.Battle {
                 if (spellTargetAll != null) {
                     var newState = new MenuStateGroup[1, 1];
                     var newStates = new System.Collections.Generic.List<MenuState>();
-                    if (spellTargetAll.TargetsTeam == Team.Monster ||
-                        spellTargetAll.TargetsTeam == Team.Both) {//Target all of the Monsters.
+                    if (spellTargetAll.TargetsTeam == Team.OpposingTeam ||
+                        spellTargetAll.TargetsTeam == Team.AllTeams) {//Target all of the Monsters.
                         var currentRow = 0;
                         // Centers the row of monsters, which are 400 apart, on x = 640. Example: 2
                         // monsters gives 640 - 400 = 240, so they are at 240 and 640. The count
@@ -76,10 +75,10 @@ namespace MysticCrusade.Battle {
                             }
                         }
                     }
-                    // With Team.Both, both monsters and players are added to the same single
+                    // With Team.AllTeams, both monsters and players are added to the same single
                     // target group.
-                    if (spellTargetAll.TargetsTeam == Team.Player ||
-                        spellTargetAll.TargetsTeam == Team.Both) {//Target all of the players.
+                    if (spellTargetAll.TargetsTeam == Team.CurrentTeam ||
+                        spellTargetAll.TargetsTeam == Team.AllTeams) {//Target all of the players.
                         var currentRow = 0;
                         for (var i = 0;
                             i < _battle.StatusDisplayContainer.statusDisplays.Count();
@@ -107,7 +106,7 @@ namespace MysticCrusade.Battle {
                     newState[0, 0].BButtonAction = () => { _battle.BattleState.Back(); };
                     _battle.TargetAllMenuNavigationHelper.SetStates(newState, false);
                     _battle.BattleState = _battle.SpellAllSelectionBattleState;
-                } else if ((spellTargetOne != null && spellTargetOne.TargetsTeam == Team.Player)) {
+                } else if ((spellTargetOne != null && spellTargetOne.TargetsTeam == Team.CurrentTeam)) {
                     _battle.StatusDisplayContainer.UpdatePlayersForPlayerSpellSelection(_battle);
                     _battle.BattleState = _battle.SpellPlayerSelectionBattleState;
                 } else if (spellTargetOne != null) {

@@ -44,7 +44,7 @@ namespace MysticCrusade.Props
                 {
                     foreach (GameAction action in GameActions)
                     {
-                        if (action.GameActionType == ClassLibrary.GameActionType.ChangeLocation)
+                        if (action.GameActionType == ClassLibrary.GameActionType.Door)
                         {
                             // The map change is queued instead of run directly because it replaces
                             // WorldObjects, which may be in use at that moment.

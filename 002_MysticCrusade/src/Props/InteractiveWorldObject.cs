@@ -63,7 +63,7 @@ namespace MysticCrusade.Props
                              }
                         );
                         break;
-                    case GameActionType.Treasure:
+                    case GameActionType.TreasureChest:
                         Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(
                              () =>
                              {
@@ -119,7 +119,7 @@ namespace MysticCrusade.Props
                              }
                         );
                         break;
-                    case GameActionType.MakeInvisible:
+                    case GameActionType.Hide:
                         Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(
                           () =>
                           {

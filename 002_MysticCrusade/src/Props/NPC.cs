@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 
 using ClassLibrary;
-using ClassLibrary.Helpers;
 using ClassLibrary.Interfaces;
 
 
@@ -202,21 +201,21 @@ namespace MysticCrusade.Props {
             if (IsVisible) {
                 foreach (var gameAction in GameActions) {
                     switch (gameAction.GameActionType) {
-                        case (GameActionType.NpcSays):
+                        case (GameActionType.Chat):
                             // Each case queues the built action instead of running it, so the
                             // effects happen later at a point where world objects may be updated.
                             Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(AddChatAction(gameAction.Says));
                             break;
-                        case (GameActionType.NpcStatement):
+                        case (GameActionType.Statement):
                             Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(AddStatementAction(gameAction.Says));
                             break;
-                        case (GameActionType.OpenStore):
+                        case (GameActionType.Store):
                             Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(AddOpenStoreAction(gameAction.StoreID));
                             break;
-                        case (GameActionType.JoinsParty):
+                        case (GameActionType.CasonJoins):
                             Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(AddCasonJoinsAction());
                             break;
-                        case (GameActionType.LyraJoinsParty):
+                        case (GameActionType.LyraJoins):
                             Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.ActionsQueue.Enqueue(AddLyraJoinsAction());
                             break;
                         case (GameActionType.BossFight):

@@ -22,7 +22,7 @@ namespace MysticCrusade.Props
         public Switch(ContentManager content, string contentPath, string secondContentPath, Vector2 position)
             : base(content, contentPath, position)
         {
-            InteractionType = InteractionType.Switch;
+            InteractionType = ClassLibrary.InteractionType.Action;
 
             FirstTexture = content.Load<Texture2D>(contentPath);
             SecondTexture = content.Load<Texture2D>(secondContentPath);

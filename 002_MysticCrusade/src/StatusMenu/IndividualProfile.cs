@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
-using ClassLibrary.Services;
 using ClassLibrary.Interfaces;
 
 namespace MysticCrusade.StatusMenu
@@ -87,7 +86,7 @@ namespace MysticCrusade.StatusMenu
     /// Must be called before Draw. Until it runs, the positions are zero and the bar scales are
     /// empty.
     /// </summary>
-    public void SetPosition(Rectangle viewport, bool hideUpperBorder, bool hideLeftBorder)
+    public void SetPosition(Rectangle viewport, bool hideUpperBorder = false, bool hideLeftBorder = false)
     {
       Viewport = viewport;
       _facePosition = new Vector2(26 + Viewport.X, 13 + Viewport.Y); 

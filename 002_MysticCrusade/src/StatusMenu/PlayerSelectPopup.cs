@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ClassLibrary;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using MysticCrusade.Graphics;
 using MysticCrusade.InteractiveControl;
 using MysticCrusade.VisualControl;
 
