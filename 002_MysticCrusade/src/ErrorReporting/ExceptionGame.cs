@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -19,6 +21,10 @@ namespace ErrorReporting
         public ExceptionGame(Exception exception)
         {
             this.exception = exception;
+            // MonoGame DesktopGL deletes a disposed game's GL context in the next game's run loop,
+            // after SDL has been shut down and started again, which crashes; the failed game's
+            // context went with its SDL session, so it is dropped from that queue here.
+            ((IList)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
