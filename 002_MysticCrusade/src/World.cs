@@ -165,6 +165,12 @@ namespace MysticCrusade
 
             WorldObjects.Add(Player);
 
+            // The town's switch, beside the chests: selecting it shows its second texture.
+            var townSwitch = new Props.Switch(content, @"Props\Switch", @"Props\SwitchOff", new Vector2(440, 1000));
+            townSwitch.CollisionPointData = WorldBuilder.LoadCollisionPointsForObject(@"Props\ChestPropInfo");
+            townSwitch.Animation = WorldBuilder.LoadAnimationForObject(@"Props\ChestPropInfo");
+            WorldObjects.Add(townSwitch);
+
             // Sorts front to back by the Y of each object's feet line (position plus
             // TransitionYAxis), so lower objects are drawn later and appear in front. Draw sorts
             // again every frame.
