@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ClassLibrary;
+using ClassLibrary.Interfaces;
 using ClassLibrary.Items;
 using ClassLibrary.Spells;
 using Microsoft.Xna.Framework.Input;
@@ -90,23 +91,21 @@ public class GameTests
         jeff.SPD = 200;
         var battle = StartGilda(jeff);
         var gilda = battle.Monsters[0];
+        void UseOn(IItem item, IBattleState targetState, ICombatant target)
+        {
+            battle.Item();
+            battle.SelectedItem = new ItemCount { Item = item, Quantity = 2 };
+            battle.Select();
+            Assert.Same(targetState, battle.BattleState);
+            battle.Target = target;
+            battle.Use();
+        }
         UpdateUntilPlayersTurn(battle);
-        battle.Item();
-        battle.SelectedItem = new ItemCount { Item = new Rock(), Quantity = 2 };
-        battle.Select();
-        Assert.Same(battle.ItemMonsterSelectionBattleState, battle.BattleState);
-        battle.Target = gilda;
-        battle.Use();
+        UseOn(new Rock(), battle.ItemMonsterSelectionBattleState, gilda);
         Assert.True(gilda.HP < gilda.MaxHP);
-
         UpdateUntilPlayersTurn(battle);
         jeff.HP = 100;
-        battle.Item();
-        battle.SelectedItem = new ItemCount { Item = new Potion(), Quantity = 2 };
-        battle.Select();
-        Assert.Same(battle.ItemPlayerSelectionBattleState, battle.BattleState);
-        battle.Target = jeff;
-        battle.Use();
+        UseOn(new Potion(), battle.ItemPlayerSelectionBattleState, jeff);
         Assert.True(jeff.HP > 100);
     }
 
