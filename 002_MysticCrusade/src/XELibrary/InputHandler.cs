@@ -58,7 +58,7 @@ namespace XELibrary
         public bool LeftBumperInput() { return Pressed(Keys.Q, Buttons.LeftShoulder); }
         public bool RightBumperInput() { return Pressed(Keys.E, Buttons.RightShoulder); }
         public bool StartRandomEncounter() { return keyboard.WasKeyPressed(Keys.F); }
-        public bool ToggleRandomEncounter() { return keyboard.WasKeyPressed(Keys.R); }
+        public bool ToggleRandomEncounter() { return Pressed(Keys.X, Buttons.X); }
 
         // With includeThumbStick the left stick pushed that way counts as the pad's direction.
         public bool UpInput(bool includeThumbStick) { return Pressed(Keys.Up, Buttons.DPadUp) || (includeThumbStick && buttonHandler.WasButtonPressed(PlayerIndex.One, Buttons.LeftThumbstickUp)); }
