@@ -8,6 +8,9 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using MysticCrusade;
 using MysticCrusade.Battle;
+using MysticCrusade.InteractiveControl;
+using MysticCrusade.Props;
+using System.Reflection;
 using Xunit;
 
 // The game owns static screens, so one Game1 runs its first frame (LoadContent) for all tests.
@@ -135,5 +138,160 @@ public class GameTests
         Assert.False(forest.WorldObjects.Single(o => o.UniqueName == "Gilda").IsVisible);
         Assert.True(forest.WorldObjects.Single(o => o.UniqueName == "Demon").IsVisible);
         Assert.False(forest.WorldObjects.Single(o => o.UniqueName == "TransformedTreePerson").IsVisible);
+    }
+
+    static void Press(Keys key, Action update)
+    {
+        Game1.Input.KeyboardState.Update(new KeyboardState());
+        Game1.Input.KeyboardState.Update(new KeyboardState(key));
+        update();
+        Game1.Input.KeyboardState.Update(new KeyboardState());
+    }
+
+    static object PrivateField(object owner, string name)
+    {
+        return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
+
+    // As the world does between frames: every queued action runs in turn.
+    static void RunWorldActions()
+    {
+        var actions = Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects;
+        while (actions.HasActionsPending()) actions.InvokeCurrentAction();
+    }
+
+    static void Interact(WorldObject worldObject)
+    {
+        ((MysticCrusade.Interfaces.InteractiveObject)worldObject).InteractWith(Game1.World);
+        RunWorldActions();
+    }
+
+    static NPC Npc(string name)
+    {
+        return Game1.World.WorldObjects.OfType<NPC>().Single(n => n.Name == name);
+    }
+
+    static void LoadTown()
+    {
+        Door.ChangeMap(3, new Vector2(160, 0), new Vector2(592, 150), 90);
+        Game1.World.TextboxMessages.TextboxMessages.Clear();
+    }
+
+    [Fact]
+    public void StartFromTheTitleMenuShowsTheWorldAndTheEntryThenReadsResume()
+    {
+        var menu = Game1.MainTitleMenu;
+        Press(Keys.Enter, () => menu.Update(Second));
+        Assert.False(menu.ShowMenu);
+        Assert.True(menu.GameHasStarted);
+        var entries = (MenuNavigationHelper)PrivateField(menu, "menuNavigationHelper");
+        Assert.Equal("Resume", entries.States[0].States[0].Text);
+    }
+
+    [Fact]
+    public void TheNorthDoorLeadsToTheForestAndTheFreedTreePersonBackToTownWithTheSamePlayer()
+    {
+        LoadTown();
+        var player = Game1.World.Player;
+        var door = Game1.World.WorldObjects.OfType<Door>().Single();
+        door.InteractWith(Game1.World);
+        // The door's actions run once its opening animation has played.
+        for (var i = 0; i < 20 && !Game1.World.ActionsToEnvokeWhenItIsSafeToUpdateWorldObjects.HasActionsPending(); i++) door.Update(Second);
+        RunWorldActions();
+        Assert.Equal(1, Game1.World.MapID);
+        Assert.Same(player, Game1.World.WorldObjects.OfType<Player>().Single());
+
+        AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.BossBattleIsOver = true;
+        Door.ChangeMap(1, Game1.World.MapPosition, player.Position, 0);
+        AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.BossBattleIsOver = false;
+        Interact(Npc("Tree Person"));
+        Assert.StartsWith("Tree Person says: Thank you", Game1.World.TextboxMessages.TextboxMessages.Single());
+        Assert.Equal(3, Game1.World.MapID);
+        Assert.Same(player, Game1.World.WorldObjects.OfType<Player>().Single());
+    }
+
+    [Fact]
+    public void AChestGivesItsItemOnceAndIsEmptyAfterwards()
+    {
+        LoadTown();
+        AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.TreasureChest[0] = false;
+        var chest = Game1.World.WorldObjects.OfType<InteractiveWorldObject>().Single(o => o.GameActions[0].TreasureName == "Potion");
+        int Potions() => Game1.World.Player.ItemBag.Items.Where(i => i.Item is Potion).Sum(i => i.Quantity);
+        var potions = Potions();
+        var messages = Game1.World.TextboxMessages.TextboxMessages;
+        Interact(chest);
+        Assert.Equal(potions + 1, Potions());
+        Assert.Equal("Found a Potion!", messages.Single());
+        messages.Clear();
+        Interact(chest);
+        Assert.Equal(potions + 1, Potions());
+        Assert.Equal("The chest is empty.", messages.Single());
+    }
+
+    [Fact]
+    public void TalkingToLyraPutsHerInThePartyAndOffTheMap()
+    {
+        LoadTown();
+        var lyra = Npc("Lyra");
+        Interact(lyra);
+        var inParty = Game1.World.GetPlayersInParty();
+        Game1.World.Player2.InParty = AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.LyraHasJoinedTheParty = false;
+        Assert.Contains(Game1.World.Player2, inParty);
+        Assert.False(lyra.IsVisible);
+    }
+
+    [Fact]
+    public void TheStoreSellsForGoldRefusesWhatCostsMoreThanIsHeldAndBuysBack()
+    {
+        LoadTown();
+        var jeff = Game1.World.Player;
+        var store = Game1.Store;
+        Interact(Npc("Storekeeper"));
+        Assert.True(store.ShowStore);
+        void Key(Keys key) => Press(key, () => store.Update(Second));
+        int Count(string name) => jeff.ItemBag.Items.Where(i => i.Item.Name == name).Sum(i => i.Quantity);
+        jeff.Gold = 60;
+        var rocks = Count("Rock");
+        Key(Keys.Enter);
+        Assert.Equal(10, jeff.Gold);
+        Assert.Equal(rocks + 1, Count("Rock"));
+        Key(Keys.Enter);
+        Assert.Equal(10, jeff.Gold);
+        Assert.Equal(rocks + 1, Count("Rock"));
+        Assert.Equal("You don't have enough gold for that.", PrivateField(store, "itemInfo"));
+
+        Key(Keys.Up);
+        Key(Keys.Right);
+        Key(Keys.Enter);
+        var first = jeff.ItemBag.Items[0].Item;
+        var held = Count(first.Name);
+        Key(Keys.Enter);
+        Assert.Equal(10 + first.Cost / 2, jeff.Gold);
+        Assert.Equal(held - 1, Count(first.Name));
+        Key(Keys.Back);
+        Assert.False(store.ShowStore);
+    }
+
+    [Fact]
+    public void EquippingTheKnifeFromTheStatusMenuMakesItJeffsWeapon()
+    {
+        var jeff = Game1.World.Player;
+        var weapon = jeff.Weapon;
+        var menu = Game1.StatusMenu;
+        menu.Initialize();
+        menu.ShowStatus = true;
+        void Key(Keys key) => Press(key, () => menu.Update(Second));
+        Key(Keys.Down);
+        Key(Keys.Down);
+        Key(Keys.Enter);
+        Assert.Same(menu.EquipmentMenuState, menu.ActiveStatusMenuState);
+        Key(Keys.Enter);
+        Key(Keys.Enter);
+        var equipped = jeff.Weapon;
+        jeff.Weapon = weapon;
+        menu.ShowStatus = false;
+        Assert.Equal("Knife", equipped.Name);
+        Assert.Equal("Jeff equipped Knife", menu.TextboxMessages.TextboxMessages.Last());
+        menu.TextboxMessages.TextboxMessages.Clear();
     }
 }
