@@ -57,6 +57,18 @@ public class GameTests
         Assert.True(won);
     }
 
+    [Fact]
+    public void WhenBothSidesFallTogetherTheBattleIsLost()
+    {
+        var jeff = Game1.World.Player;
+        var battle = StartGilda(jeff);
+        jeff.HP = 0;
+        battle.Monsters[0].HP = 0;
+        var turn = battle.WaitUntilNextTurn();
+        jeff.HP = jeff.MaxHP;
+        Assert.Equal(Turn.Lose, turn);
+    }
+
     static Battle StartGilda(Player jeff)
     {
         jeff.HP = jeff.MaxHP = 500;
@@ -138,6 +150,33 @@ public class GameTests
         Assert.False(forest.WorldObjects.Single(o => o.UniqueName == "Gilda").IsVisible);
         Assert.True(forest.WorldObjects.Single(o => o.UniqueName == "Demon").IsVisible);
         Assert.False(forest.WorldObjects.Single(o => o.UniqueName == "TransformedTreePerson").IsVisible);
+    }
+
+    [Fact]
+    public void AWordWiderThanTheTextboxKeepsItsTextAndEndsTheWrapping()
+    {
+        var messages = Game1.World.TextboxMessages;
+        var text = "A " + new string('W', 80) + " B";
+        messages.TextboxMessages.Clear();
+        messages.Add(text);
+        Assert.Equal(text, string.Join("\n", messages.TextboxMessages).Replace('\n', ' '));
+        messages.TextboxMessages.Clear();
+    }
+
+    [Fact]
+    public void DistanceBuiltUpInAZoneStartsNoRandomBattleOutsideIt()
+    {
+        Door.ChangeMap(1, new Vector2(320, 400), new Vector2(600, 300), 0);
+        var world = Game1.World;
+        world.TextboxMessages.TextboxMessages.Clear();
+        var distance = typeof(World).GetField("movementDeltaForBattle", BindingFlags.NonPublic | BindingFlags.Instance);
+        distance.SetValue(world, new Vector2(5000, 0));
+        Game1.AllowRandomEncounters = true;
+        var start = world.Player.PlayerCenterPosOnMap(world.MapPosition);
+        Press(Keys.Right, () => world.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1))));
+        Assert.NotEqual(start, world.Player.PlayerCenterPosOnMap(world.MapPosition));
+        Assert.Null(world.CurrentBattleZone);
+        Assert.Equal(new Vector2(5000, 0), distance.GetValue(world));
     }
 
     static void Press(Keys key, Action update)
@@ -273,7 +312,7 @@ public class GameTests
     }
 
     [Fact]
-    public void EquippingTheKnifeFromTheStatusMenuMakesItJeffsWeapon()
+    public void TheStatusMenuReachesSaveAndEquipsTheKnifeAsJeffsWeapon()
     {
         var jeff = Game1.World.Player;
         var weapon = jeff.Weapon;
@@ -281,6 +320,12 @@ public class GameTests
         menu.Initialize();
         menu.ShowStatus = true;
         void Key(Keys key) => Press(key, () => menu.Update(Second));
+        Key(Keys.Down);
+        Key(Keys.Down);
+        Key(Keys.Down);
+        Key(Keys.Enter);
+        Assert.Same(menu.SaveMenuState, menu.ActiveStatusMenuState);
+        menu.Initialize();
         Key(Keys.Down);
         Key(Keys.Down);
         Key(Keys.Enter);

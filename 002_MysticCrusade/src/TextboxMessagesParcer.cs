@@ -87,7 +87,8 @@ namespace MysticCrusade
                 SplitUpAndAddToTextboxMessages(newMessage1);
                 SplitUpAndAddToTextboxMessages(newMessage2);
             }
-            else if (size.X > _messageBox.X)
+            // A line too wide with no space left to break at is kept whole, wider than the box.
+            else if (size.X > _messageBox.X && message.Contains(' '))
             {
                 string[] split = message.Split(' ');
                 string newMessage1 = string.Empty;
@@ -112,7 +113,9 @@ namespace MysticCrusade
                         newMessage2 += split[j] + ' ';
                     }
 
-                    if (InterfaceUtility.Vera32Font.MeasureString(newMessage1.TrimEnd(' ')).X <= _messageBox.X)
+                    // The first word always stays on the first line, even when it alone is too
+                    // wide, so each pass breaks at one more space.
+                    if (i == 1 || InterfaceUtility.Vera32Font.MeasureString(newMessage1.TrimEnd(' ')).X <= _messageBox.X)
                     {
                         message = message.Remove(0, newMessage1.TrimEnd(' ').Length);
                         flag = true;

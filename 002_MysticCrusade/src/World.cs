@@ -150,8 +150,7 @@ namespace MysticCrusade
             Player2.Face = content.Load<Texture2D>("Faces/LyraFace");
 
             // Player2 and Player3 are never added to WorldObjects, so they are not updated or
-            // drawn on the map; Player is added twice, so its Update and Draw run twice each
-            // frame.
+            // drawn on the map.
             WorldObjects.Add(Player);            
 
             Player3 = new Player(content, @"Characters\Hero\Hero", new Vector2(0, 0));
@@ -162,8 +161,6 @@ namespace MysticCrusade
             Player3.Weapon = (IWeapon)equipmentBag.Items.First(i => i.Item is IWeapon).Item;
             Player3.Armor = (IArmor)equipmentBag.Items.First(i => i.Item is IArmor).Item;
             Player3.Face = content.Load<Texture2D>("Faces/CasonFace");
-
-            WorldObjects.Add(Player);
 
             // The town's switch, beside the chests: selecting it shows its second texture.
             var townSwitch = new Props.Switch(content, @"Props\Switch", @"Props\SwitchOff", new Vector2(440, 1000));
@@ -321,12 +318,10 @@ namespace MysticCrusade
                             movementDeltaForBattle.Y += Math.Abs(movement.Y);
                         }
                         
-                        // With random encounters on, leaving a zone after building up distance can
-                        // still start a battle at the first step outside, while CurrentBattleZone
-                        // is null; StartBattle's random path reads CurrentBattleZone, so this
-                        // relies on the forced-zone branch below to set it only for the key.
+                        // A random battle starts only inside a zone, because StartBattle's random
+                        // path reads CurrentBattleZone; outside one, only the key forces a battle.
                         if (Game1.Input.StartRandomEncounter() ||                            
-                            (Game1.AllowRandomEncounters && (movementDeltaForBattle.X + movementDeltaForBattle.Y > worldEncouterMovement)))
+                            (Game1.AllowRandomEncounters && CurrentBattleZone != null && (movementDeltaForBattle.X + movementDeltaForBattle.Y > worldEncouterMovement)))
                         {
                             // The forced zone allows difficulty 1 to 1000, so almost any mix of
                             // its two difficulty-1 monsters fits and only the one-to-three count
@@ -767,14 +762,14 @@ namespace MysticCrusade
                         scCollisionPoints[i] = scCollisionPoints[i] + closeWo.GetPositionOnMap(MapPosition);
 
                     // Open shapes start at 1 so no closing edge from the last point back to the
-                    // first is tested; looped shapes start at 0 to include it. The moving object's
-                    // own outline follows the other object's Loop flag, not its own.
+                    // first is tested; looped shapes start at 0 to include it. Each outline
+                    // follows its own object's Loop flag.
                     for (int a = closeWo.CollisionPointData.Loop ? 0 : 1; a < scCollisionPoints.Count; a++)
                     {
                         Vector2 point1 = scCollisionPoints[a];
                         Vector2 point2 = scCollisionPoints[(a == 0) ? scCollisionPoints.Count - 1 : a - 1];
 
-                        for (int b = closeWo.CollisionPointData.Loop ? 0 : 1; b < woCollisionPoints.Count; b++)
+                        for (int b = worldObject.CollisionPointData.Loop ? 0 : 1; b < woCollisionPoints.Count; b++)
                         {
                             Vector2 point3 = woCollisionPoints[b];
                             Vector2 point4 = woCollisionPoints[(b == 0) ? woCollisionPoints.Count - 1 : b - 1];

@@ -495,11 +495,11 @@ namespace MysticCrusade.Battle
                 cs.Combatant.TimeUntilNextTurn -= peieodOfTime;
                 cs.Combatant.BattleModifiers.UpdateModifers(peieodOfTime);
             });
-            // Dead combatants are dropped only after time has advanced. Turns.First() below throws
-            // if no combatant remains alive.
+            // Dead combatants are dropped only after time has advanced. When no combatant remains
+            // alive, no player is made active.
             Turns = Turns.Where(c => c.Combatant.HP > 0).ToList();
 
-            StatusDisplayContainer.SetActivePlayer(Turns.First().Combatant);
+            StatusDisplayContainer.SetActivePlayer(Turns.FirstOrDefault()?.Combatant);
             BattleTimeline.UpdateTimeline(Turns);
 
             if (Monsters != null && Players != null)

@@ -33,6 +33,8 @@ namespace MysticCrusade.Battle
         /// </summary>
         public void Initialize(List<ICombatant> players, float topPosition)
         {
+            // The dropped panels' own content is unloaded before they are replaced.
+            statusDisplays.ForEach(s => s.Content.Unload());
             statusDisplays.Clear();
             float centerPosition = 640f;
             // Centres the row of 206-pixel-wide panels on x = 640; with 4 players the row spans

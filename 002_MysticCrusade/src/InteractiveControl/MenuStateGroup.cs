@@ -38,9 +38,12 @@ namespace MysticCrusade.InteractiveControl
         /// </summary>
         public void IsActive(bool isActive)
         {
-            foreach (var state in States)
+            if (States != null)
             {
-                state.IsActive = isActive;
+                foreach (var state in States)
+                {
+                    state.IsActive = isActive;
+                }
             }
         }
 
@@ -168,7 +171,7 @@ namespace MysticCrusade.InteractiveControl
 
         /// <summary>
         /// States may be null when a group is built through the list constructor with null, so
-        /// Update and Draw guard against it.
+        /// IsActive, Update and Draw guard against it.
         /// </summary>
         public void Update(GameTime gameTime)
         {

@@ -56,8 +56,8 @@ namespace MysticCrusade.StatusMenu
         /// </summary>
         public void SetPlayerPositions(Vector2 position)
         {
-            // Data for a member who left the party is not cleared, so a later call leaves the old
-            // preview in place.
+            // Data for a member who left the party is cleared, so no old preview stays in place.
+            _playerData = _player2Data = _player3Data = null;
             if (Game1.World.Player.InParty)
             {
                 _playerData = new PlayerPositionData(position, Game1.World.Player);

@@ -77,7 +77,9 @@ namespace MysticCrusade.StatusMenu
         ? 5 
         : 50;
 
-      // This field is static, so each new instance replaces the texture shared by every profile.
+      // This field is static, so each new instance replaces, and frees, the texture shared by
+      // every profile.
+      _empty_texture?.Dispose();
       _empty_texture = new Texture2D(graphicsDevice, 1, 1);
       _empty_texture.SetData<Color>(new Color[] { Color.White }); //so that we can draw whatever color we want on top of it  
     }

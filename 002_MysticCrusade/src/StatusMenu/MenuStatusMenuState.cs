@@ -91,11 +91,12 @@ namespace MysticCrusade.StatusMenu
                 "Exit", InterfaceUtility.EnabledTextColor());
 
             // Row order here is the navigation order; each entry is one row of a single column.
-            menuStateGraph = new MenuStateGroup[4, 1];
+            menuStateGraph = new MenuStateGroup[5, 1];
             menuStateGraph[0, 0] = Item;
             menuStateGraph[1, 0] = Spell;
             menuStateGraph[2, 0] = Equipment;
-            menuStateGraph[3, 0] = Exit;
+            menuStateGraph[3, 0] = Save;
+            menuStateGraph[4, 0] = Exit;
 
             Item.AButtonAction = () => GoToItem();
             Spell.AButtonAction = () => GoToSpell();

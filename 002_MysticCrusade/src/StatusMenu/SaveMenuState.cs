@@ -127,6 +127,7 @@ namespace MysticCrusade.StatusMenu
             spriteBatch.DrawString(InterfaceUtility.Vera40Font, TitleInfo, TitleViewport, InterfaceUtility.EnabledTextColor());
             LargeMenu.Draw(spriteBatch);
             spriteBatch.DrawString(InterfaceUtility.Vera40Font, "Coming Soon...", new Vector2(LargeMenuViewport.X + 20, LargeMenuViewport.Y + 10), InterfaceUtility.EnabledTextColor());
+            InfoBorder.Draw(spriteBatch);
             ExitBorder.Draw(spriteBatch);
             SaveMenuNavigationHelper.Draw(spriteBatch);
             spriteBatch.DrawString(InterfaceUtility.Vera40Font, itemInfo, InfoViewport, InterfaceUtility.EnabledTextColor());

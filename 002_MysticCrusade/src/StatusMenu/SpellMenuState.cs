@@ -332,6 +332,8 @@ namespace MysticCrusade.StatusMenu
 
                     _statusMenuStateManager.TextboxMessages.Add(result.Message);
                 }
+                // The grid is rebuilt so that spells the caster can no longer afford turn grey.
+                ReconstructMenu();
             }
             else
             {
