@@ -79,7 +79,7 @@ namespace MysticCrusade
             spriteBatch.Begin();
             spriteBatch.DrawString(spriteFont, "InDev 0.0.6.0", Position2, Color2);
             spriteBatch.DrawString(spriteFont, "InDev 0.0.6.0", Position, Color);
-            if (Game1.DebugLevel >= DebugLevel.Debug)
+            if (Game1.DebugLevel >= DebugLevel.Normal)
             {
                 string fpsLevel = string.Format("FPS: {0}", frameRate);
 

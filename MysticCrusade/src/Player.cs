@@ -274,7 +274,7 @@ namespace MysticCrusade
 
         private void DrawInteractionLine(SpriteBatch spriteBatch)
         {
-            if (Game1.DebugLevel >= DebugLevel.Medium)
+            if (Game1.DebugLevel >= DebugLevel.Normal)
             {
                 LineBatch.DrawLine(spriteBatch, Color.Black, PlayerCenterPos(), PlayerInteractionEndPoint);
             }

@@ -616,7 +616,7 @@ namespace MysticCrusade
         private static bool DebugSkipCollisions()
         {
             return 
-                    (Game1.DebugLevel >= DebugLevel.Level1)
+                    (Game1.DebugLevel >= DebugLevel.Normal)
                     && Game1.Input.IsShiftInputDown();
         }
 
@@ -850,13 +850,13 @@ namespace MysticCrusade
                 wo.DrawShadow(spriteBatch, roundedMapPosition);
 
                 //draw the collision points only once per wo                
-                if (Game1.DebugLevel >= DebugLevel.Level2)
+                if (Game1.DebugLevel >= DebugLevel.Full)
                 {
                     DrawCollisionPoints(spriteBatch, wo);
                 }
             }
 
-            if (Game1.DebugLevel >= DebugLevel.Level2)
+            if (Game1.DebugLevel >= DebugLevel.Full)
             {
                 DrawRampPoints(spriteBatch);
                 DrawBattleZonePoints(spriteBatch);
@@ -870,7 +870,7 @@ namespace MysticCrusade
                 // Debug lines stack upward from y = 700 by 16 pixels each.
                 int common = 700;   //hard code in (100,700) to draw debug stuff
                 int line = 16;
-                if (Game1.DebugLevel >= DebugLevel.Level2)
+                if (Game1.DebugLevel >= DebugLevel.Full)
                 {
                     spriteBatch.DrawString(InterfaceUtility.Vera14Font, string.Format("Battle Zone {0}", CurrentBattleZone != null ? "True; Monsters " + CurrentBattleZone.BattleZoneMonsters.Count + "; Min " + CurrentBattleZone.MinDifficulty + "; Max " + CurrentBattleZone.MaxDifficulty : "False"), 
                         new Vector2(100, common), Color.DarkViolet);
@@ -890,7 +890,7 @@ namespace MysticCrusade
                     
                     common -= line;
                 }
-                if (Game1.DebugLevel >= DebugLevel.Level1)
+                if (Game1.DebugLevel >= DebugLevel.Normal)
                 {
                     spriteBatch.DrawString(InterfaceUtility.Vera14Font, string.Format("Player Position: {0:####},{1:####} ", Player.Position.X, Player.Position.Y), new Vector2(100, common), Color.White);
                     common -= line;

@@ -655,7 +655,7 @@ namespace MysticCrusade.Battle
 
         private void DrawDebugStuff(SpriteBatch SpriteBatch)
         {
-            if (Game1.DebugLevel >= DebugLevel.Blame)
+            if (Game1.DebugLevel >= DebugLevel.Full)
             {
                 SpriteBatch.DrawString(InterfaceUtility.Vera14Font, BattleState.ToString(), new Vector2(100, 700), Color.White);
                 for (int i = 0; i < Turns.Count; i++)
