@@ -696,7 +696,7 @@ namespace MysticCrusade
                 Player.Position.X = Player.Center().X - PlayerSandbox.X;
                 MapPosition.X += movement.X;
             }
-            else if (Player.Position.X > Player.Center().X + PlayerSandbox.X && MapPosition.X < (MapViewport.Width * 4) - 1280)
+            else if (Player.Position.X > Player.Center().X + PlayerSandbox.X && MapPosition.X < (MapViewport.Width * 4) - Game1.BackBufferWidth)
             {
                 Player.Position.X = Player.Center().X + PlayerSandbox.X;
                 MapPosition.X += movement.X;
@@ -706,7 +706,7 @@ namespace MysticCrusade
                 Player.Position.Y = Player.Center().Y - PlayerSandbox.Y;
                 MapPosition.Y += movement.Y;
             }
-            else if (Player.Position.Y > Player.Center().Y + PlayerSandbox.Y && MapPosition.Y < (MapViewport.Height * 4) - 720)
+            else if (Player.Position.Y > Player.Center().Y + PlayerSandbox.Y && MapPosition.Y < (MapViewport.Height * 4) - Game1.BackBufferHeight)
             {
                 Player.Position.Y = Player.Center().Y + PlayerSandbox.Y;
                 MapPosition.Y += movement.Y;
@@ -714,16 +714,16 @@ namespace MysticCrusade
 
             //bound the map position so it does not move outside of the world
 
-            if (MapViewport.Width * 4 > 1280) //only if the map is actually bigger than the screen
+            if (MapViewport.Width * 4 > Game1.BackBufferWidth) //only if the map is actually bigger than the screen
             {
                 if (MapPosition.X < 0) MapPosition.X = 0;
-                if (MapPosition.X > (MapViewport.Width * 4) - 1280) MapPosition.X = (MapViewport.Width * 4) - 1280;
+                if (MapPosition.X > (MapViewport.Width * 4) - Game1.BackBufferWidth) MapPosition.X = (MapViewport.Width * 4) - Game1.BackBufferWidth;
             }
 
-            if (MapViewport.Height * 4 > 720) //only if the map is actually bigger than the screen
+            if (MapViewport.Height * 4 > Game1.BackBufferHeight) //only if the map is actually bigger than the screen
             {
                 if (MapPosition.Y < 0) MapPosition.Y = 0;
-                if (MapPosition.Y > (MapViewport.Height * 4) - 720) MapPosition.Y = (MapViewport.Height * 4) - 720;
+                if (MapPosition.Y > (MapViewport.Height * 4) - Game1.BackBufferHeight) MapPosition.Y = (MapViewport.Height * 4) - Game1.BackBufferHeight;
             }
         }
 

@@ -14,7 +14,7 @@ namespace MysticCrusade.Battle
     /// </summary>
     public class BattleTimeline
     {
-        private const float Left = 1280 - BattleTimelineCombatant.BorderWidth, Top = 150;
+        private const float Left = Game1.BackBufferWidth - BattleTimelineCombatant.BorderWidth, Top = 150;
 
         public List<BattleTimelineCombatant> BattleTimelineCombatants = new List<BattleTimelineCombatant>();
 

@@ -24,7 +24,7 @@ namespace MysticCrusade.Battle
             MainMenuNavigationHelper = new MenuNavigationHelper();
 
             // This centers the menu viewport on a 1280-wide screen using integer division.
-            Vector2 cursorPosition = new Vector2((1280 - _battle.MenuViewport.Width) / 2, 5);
+            Vector2 cursorPosition = new Vector2((Game1.BackBufferWidth - _battle.MenuViewport.Width) / 2, 5);
 
             MenuStateGroup attack = new MenuStateGroup(MainMenuNavigationHelper, cursorPosition + new Vector2(87, 10), "Attack", InterfaceUtility.EnabledTextColor());
             MenuStateGroup item = new MenuStateGroup(MainMenuNavigationHelper, cursorPosition + new Vector2(87, 66), "Items", InterfaceUtility.EnabledTextColor());

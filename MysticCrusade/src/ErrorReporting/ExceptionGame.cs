@@ -26,8 +26,8 @@ namespace ErrorReporting
             // context went with its SDL session, so it is dropped from that queue here.
             ((IList)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             graphics = new GraphicsDeviceManager(this);
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = MysticCrusade.Game1.BackBufferWidth;
+            graphics.PreferredBackBufferHeight = MysticCrusade.Game1.BackBufferHeight;
             Content.RootDirectory = "Content";
             Console.Error.WriteLine(exception);
         }

@@ -32,7 +32,7 @@ namespace MysticCrusade.VisualControl
             Combatant = combatant;
             // Starts at x 1280 and slides in to startingPosition.X. At 400 px per second, reaching
             // x 1100 takes 0.45 s.
-            Position = new Vector2(1280f, startingPosition.Y);
+            Position = new Vector2(Game1.BackBufferWidth, startingPosition.Y);
             DesiredPosition = startingPosition;
             // Centers the name vertically in the 50 px border. Example: a 20 px tall name gives y
             // offset 15.
