@@ -283,9 +283,9 @@ namespace MysticCrusade
         /// <returns></returns>
         private static float GetDistance(Vector2 point1, Vector2 point2)
         {
-            double num1 = point2.X - point1.X;
-            double num2 = point2.Y - point1.Y;
-            return (float)Math.Sqrt(num1 * num1 + num2 * num2);
+            double deltaX = point2.X - point1.X;
+            double deltaY = point2.Y - point1.Y;
+            return (float)Math.Sqrt(deltaX * deltaX + deltaY * deltaY);
         }
 
         private void UpdateMovement(GameTime gameTime)

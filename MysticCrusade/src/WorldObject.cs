@@ -76,9 +76,7 @@ namespace MysticCrusade
         /// </summary>
         public virtual Rectangle GetRectangle(Vector2 mapPosition)
         {
-            Rectangle rectangle = new Rectangle((int)Position.X + (int)CollisionPointData.CollisionPointsRectangle.Left - 3, (int)Position.Y + (int)CollisionPointData.CollisionPointsRectangle.Top - 3, (int)CollisionPointData.CollisionPointsRectangle.Width + 6, (int)CollisionPointData.CollisionPointsRectangle.Height + 6);
-
-            return rectangle;            
+            return new Rectangle((int)Position.X + CollisionPointData.CollisionPointsRectangle.Left - 3, (int)Position.Y + CollisionPointData.CollisionPointsRectangle.Top - 3, CollisionPointData.CollisionPointsRectangle.Width + 6, CollisionPointData.CollisionPointsRectangle.Height + 6);
         }
 
         public virtual Vector2 GetPositionOnMap(Vector2 mapPosition)
@@ -97,17 +95,17 @@ namespace MysticCrusade
                 case GameActionType.Hide:
                     IsVisible = false;
                     // Soft cast: a non-NPC is still hidden but keeps its movement settings.
-                    Props.NPC npc0 = this as Props.NPC;
-                    if (npc0 != null)
+                    Props.NPC hiddenNpc = this as Props.NPC;
+                    if (hiddenNpc != null)
                     {
-                        npc0.MovesAroundRandomly = false;
-                        npc0.AngleOfDirection = 90;
+                        hiddenNpc.MovesAroundRandomly = false;
+                        hiddenNpc.AngleOfDirection = 90;
                     }
                     break;
                 case GameActionType.HideIfCasonIsInParty:
                     // Hard cast: this case requires an NPC and throws otherwise.
-                    Props.NPC NPC = (Props.NPC)this;
-                    NPC.MovesAroundRandomly = false;
+                    Props.NPC casonNpc = (Props.NPC)this;
+                    casonNpc.MovesAroundRandomly = false;
                     // AddCasonJoinsAction sets this flag, so the NPC stays gone after a reload.
                     if (AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.CasonHasJoinedTheParty == true)
                     {
@@ -122,11 +120,11 @@ namespace MysticCrusade
 
                     break;
                 case GameActionType.HideIfBossFightIsOver:
-                    Props.NPC npc1 = this as Props.NPC;
-                    if (npc1 != null && UniqueName == "Boss")
+                    Props.NPC bossNpc = this as Props.NPC;
+                    if (bossNpc != null && UniqueName == "Boss")
                     {
-                        npc1.MovesAroundRandomly = false;
-                        npc1.AngleOfDirection = 180;
+                        bossNpc.MovesAroundRandomly = false;
+                        bossNpc.AngleOfDirection = 180;
                     }
                     if (AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.BossBattleIsOver == true)
                     {
@@ -143,21 +141,21 @@ namespace MysticCrusade
                     break;
                 case GameActionType.HideIfDemonFightIsOver:
                     // This and the next case also require an NPC.
-                    Props.NPC npc2 = (Props.NPC)this;
-                    npc2.MovesAroundRandomly = false;
-                    npc2.AngleOfDirection = 90;
+                    Props.NPC demonNpc = (Props.NPC)this;
+                    demonNpc.MovesAroundRandomly = false;
+                    demonNpc.AngleOfDirection = 90;
                     if (AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.DemonBattleIsOver == true)
                     {
                         IsVisible = false;
                     }
                     break;
                 case GameActionType.HideIfGildaFightIsOver:
-                    Props.NPC npc3 = (Props.NPC)this;
-                    npc3.MovesAroundRandomly = false;
-                    npc3.AngleOfDirection = 0;
+                    Props.NPC gildaNpc = (Props.NPC)this;
+                    gildaNpc.MovesAroundRandomly = false;
+                    gildaNpc.AngleOfDirection = 0;
                     if(AMeaningfulNameThatMeansAllTheVariablesThatHoldTheStateOfObjectsInTheGameAreStoredHere.GildaBattleIsOver == true)
                     {
-                        npc3.IsVisible = false;    
+                        gildaNpc.IsVisible = false;    
                     }
                     break;
                 default:
@@ -198,7 +196,7 @@ namespace MysticCrusade
         }
 
         /// <summary>
-        /// The flag makes the LostBojan on-load case hide this object on later loads. The lambda
+        /// The flag makes the HideIfCasonIsInParty on-load case hide this object on later loads. The lambda
         /// captures this object.
         /// </summary>
         public System.Action AddCasonJoinsAction()

@@ -488,12 +488,12 @@ namespace MysticCrusade.Battle
                 (c1, c2) => CompareCombatantState(c1, c2));
             // After sorting, the first combatant has the smallest wait, so after the subtraction
             // every wait is zero or more and the first reaches zero.
-            int peieodOfTime = Turns.First().Combatant.TimeUntilNextTurn;
+            int periodOfTime = Turns.First().Combatant.TimeUntilNextTurn;
 
             Turns.ForEach(cs =>
             {
-                cs.Combatant.TimeUntilNextTurn -= peieodOfTime;
-                cs.Combatant.BattleModifiers.UpdateModifers(peieodOfTime);
+                cs.Combatant.TimeUntilNextTurn -= periodOfTime;
+                cs.Combatant.BattleModifiers.UpdateModifers(periodOfTime);
             });
             // Dead combatants are dropped only after time has advanced. When no combatant remains
             // alive, no player is made active.

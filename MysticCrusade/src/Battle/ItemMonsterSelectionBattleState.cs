@@ -69,7 +69,7 @@ namespace MysticCrusade.Battle
 
         public void Use()
         {
-            ITargetOneItem tool = _battle.SelectedItem.Item as ITargetOneItem;
+            ITargetOneItem targetOneItem = _battle.SelectedItem.Item as ITargetOneItem;
             // The item is used up before it takes effect, and its stack is taken out of the first
             // player's bag once the count reaches 0.
             _battle.SelectedItem.Quantity -= 1;
@@ -80,15 +80,15 @@ namespace MysticCrusade.Battle
 
             // The result drives three outputs in turn: floating text, the monster's animation, and
             // the message log.
-            BattleEventInformation b = tool.Activate(_battle.Target);
-            _battle.FlairManager.AddMovingText(b);
-            _battle.FlairManager.UpdateMonsterAnimationMode(b);
-            _battle.BattleMessages.Add(b.Message);
+            BattleEventInformation battleEventInformation = targetOneItem.Activate(_battle.Target);
+            _battle.FlairManager.AddMovingText(battleEventInformation);
+            _battle.FlairManager.UpdateMonsterAnimationMode(battleEventInformation);
+            _battle.BattleMessages.Add(battleEventInformation.Message);
 
             _battle.UpdateMonstersForMonsterSelection();
             // The item's use time delays the user's next step, and then the battle advances to
             // whoever acts next.
-            _battle.Turns.First().AddTimeUntilNextStep(tool.TimeToUse);
+            _battle.Turns.First().AddTimeUntilNextStep(targetOneItem.TimeToUse);
             Turn nextTurn = _battle.WaitUntilNextTurn();
             _battle.BattleState = _battle.SimpleBattleStateFactory(nextTurn);
         }

@@ -67,7 +67,7 @@ namespace MysticCrusade.Battle
 
         public void Use()
         {
-            ITargetOneItem tool = _battle.SelectedItem.Item as ITargetOneItem;
+            ITargetOneItem targetOneItem = _battle.SelectedItem.Item as ITargetOneItem;
             // The quantity is reduced first, and the stack is taken out of the first player's bag
             // when it reaches 0, before the effect is applied.
             _battle.SelectedItem.Quantity -= 1;
@@ -78,15 +78,15 @@ namespace MysticCrusade.Battle
 
             // The item's result feeds the floating text, the monster animation mode and the battle
             // message log.
-            BattleEventInformation b = tool.Activate(_battle.Target);
-            _battle.FlairManager.AddMovingText(b);
-            _battle.FlairManager.UpdateMonsterAnimationMode(b);
-            _battle.BattleMessages.Add(b.Message);
+            BattleEventInformation battleEventInformation = targetOneItem.Activate(_battle.Target);
+            _battle.FlairManager.AddMovingText(battleEventInformation);
+            _battle.FlairManager.UpdateMonsterAnimationMode(battleEventInformation);
+            _battle.BattleMessages.Add(battleEventInformation.Message);
 
             _battle.UpdateMonstersForMonsterSelection();
             // The user's next step is pushed back by the item's use time, and then the state
             // switches to match the next turn.
-            _battle.Turns.First().AddTimeUntilNextStep(tool.TimeToUse);
+            _battle.Turns.First().AddTimeUntilNextStep(targetOneItem.TimeToUse);
             Turn nextTurn = _battle.WaitUntilNextTurn();
             _battle.BattleState = _battle.SimpleBattleStateFactory(nextTurn);
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 
 using ClassLibrary;
 using ClassLibrary.Interfaces;
@@ -277,25 +278,25 @@ namespace MysticCrusade.Props {
                 _scriptedMovement = new ScriptedMovement(TimeSpan.MaxValue, 0, 0);
             }else if (_scriptedMovement == null) {//if there's no move, and it can move around randomly, make one. Create some randomness for how the NPCs will move around.
                 var rand = Game1.Random.Next(0, 100);
-                ScriptedMovementType smt;
+                ScriptedMovementType movementType;
                 // Odds: 40% standing still, 30% forward, 10% each for turning right 90, turning
                 // left 90 and turning 180. The 45-degree cases are never picked here.
                 if (rand < 40) {
-                    smt = ScriptedMovementType.StandingStill;
+                    movementType = ScriptedMovementType.StandingStill;
                 } else if (rand < 70) {
-                    smt = ScriptedMovementType.Forward;
+                    movementType = ScriptedMovementType.Forward;
                 } else if (rand < 80) {
-                    smt = ScriptedMovementType.Turn90Right;
+                    movementType = ScriptedMovementType.Turn90Right;
                 } else if (rand < 90) {
-                    smt = ScriptedMovementType.Turn90Left;
+                    movementType = ScriptedMovementType.Turn90Left;
                 } else {
-                    smt = ScriptedMovementType.Turn180;
+                    movementType = ScriptedMovementType.Turn180;
                 }
 
                 // Random.Next treats its upper bound as exclusive, so this lasts 1 to 2 seconds
                 // plus 0 to 999 ms.
                 var lifeTime = new TimeSpan(0, 0, 0, Game1.Random.Next(1, 3), Game1.Random.Next(0, 1000));
-                switch (smt) {
+                switch (movementType) {
                     case ScriptedMovementType.Forward:
                         _scriptedMovement = new ScriptedMovement(lifeTime, 0, 100);
                         break;
@@ -339,7 +340,7 @@ namespace MysticCrusade.Props {
             return movement;
         }
 
-        public override void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Vector2 mapPosition) {
+        public override void Draw(SpriteBatch spriteBatch, Vector2 mapPosition) {
             if (IsVisible) {
                 // The map offset is subtracted to get screen space, and the sprite is drawn at 4x
                 // scale.

@@ -52,16 +52,16 @@ namespace MysticCrusade.StatusMenu
 
     private int _endOfBarXPosition { get; set; }
 
-    public ProfileDetail _lite { get; set; }
+    public ProfileDetail _profileDetail { get; set; }
 
     private SpriteFont _nameStringFont { get; set; }
 
     private Tuple<Vector2, Vector2> _upperBorder { get; set; }
     private Tuple<Vector2, Vector2> _leftBorder { get; set; }
 
-    public IndividualProfile(Player player, IServiceProvider serviceProvider, GraphicsDevice graphicsDevice, ProfileDetail lite)
+    public IndividualProfile(Player player, IServiceProvider serviceProvider, GraphicsDevice graphicsDevice, ProfileDetail profileDetail)
     {
-        _lite = lite;
+        _profileDetail = profileDetail;
     
       // This ContentManager is created but never used to load anything here.
       ContentManager Content = new ContentManager(serviceProvider, "Content");
@@ -69,11 +69,11 @@ namespace MysticCrusade.StatusMenu
 
       // The small bar layout uses the smaller name font and a 5-pixel gap after the portrait.
       // Every other layout uses the larger font and a 50-pixel gap.
-      _nameStringFont = _lite == ProfileDetail.HPMPLevelSmall 
+      _nameStringFont = _profileDetail == ProfileDetail.HPMPLevelSmall 
         ? InterfaceUtility.Vera22Font 
         : InterfaceUtility.Vera36Font;
 
-      _rightOfFaceMargin = _lite == ProfileDetail.HPMPLevelSmall 
+      _rightOfFaceMargin = _profileDetail == ProfileDetail.HPMPLevelSmall 
         ? 5 
         : 50;
 
@@ -98,11 +98,11 @@ namespace MysticCrusade.StatusMenu
       // is its centre. The name is centred under it.
       _nameTextPosition = new Vector2(_facePosition.X + (48 - nameTextMeasurements.X / 2), _facePosition.Y + 96);
       _rightOfFace = _facePosition.X + 96 + _rightOfFaceMargin; //padding
-      // The full-detail layout, value 0, leaves a wider 90-pixel gap at the right end of the bars
+      // The full-detail layout leaves a wider 90-pixel gap at the right end of the bars
       // than the other bar layouts, which leave 10.
-      _endOfBarXPosition = Viewport.X + Viewport.Width - ((int)_lite == 0 ? 90 : 10);
+      _endOfBarXPosition = Viewport.X + Viewport.Width - (_profileDetail == ProfileDetail.Full ? 90 : 10);
 
-      if (_lite == ProfileDetail.WeaponArmor)
+      if (_profileDetail == ProfileDetail.WeaponArmor)
       {
           _weaponNameTextPosition = new Vector2(_rightOfFace, _facePosition.Y - 6);
           _weaponInfoTextPosition = new Vector2(_rightOfFace, _weaponNameTextPosition.Y + 32);
@@ -114,9 +114,9 @@ namespace MysticCrusade.StatusMenu
       {
         SetBars();
 
-        // Only the full-detail layout, value 0, places EXP and the attributes. They depend on the
+        // Only the full-detail layout places EXP and the attributes. They depend on the
         // level and MP positions, so they have to come after SetBars.
-        if ((int)_lite == 0)
+        if (_profileDetail == ProfileDetail.Full)
         {
           var levelTextMeasurements = InterfaceUtility.Vera22Font.MeasureString(string.Format("Level {0}", Player.Level));
 
@@ -197,7 +197,7 @@ namespace MysticCrusade.StatusMenu
       spriteBatch.Draw(Player.Face, _facePosition, Player.FaceViewport, Color.White, 0, Vector2.Zero, 2, SpriteEffects.None, 0);      
       spriteBatch.DrawString(_nameStringFont, Player.Name, _nameTextPosition, InterfaceUtility.EnabledTextColor());             
       
-      if (_lite == ProfileDetail.WeaponArmor)
+      if (_profileDetail == ProfileDetail.WeaponArmor)
       {
           spriteBatch.DrawString(InterfaceUtility.Vera22Font, Player.Weapon.Name, _weaponNameTextPosition, InterfaceUtility.EnabledTextColor());
           spriteBatch.DrawString(InterfaceUtility.Vera22Font, string.Format("{0} ATK", Player.Weapon.BaseDamage), _weaponInfoTextPosition, InterfaceUtility.EnabledTextColor());
@@ -221,7 +221,7 @@ namespace MysticCrusade.StatusMenu
         spriteBatch.Draw(_empty_texture, _expBarPosition, null, Color.FromNonPremultiplied(235, 233, 221, 255), 0, Vector2.Zero, _expBarScale, SpriteEffects.None, 0);
         spriteBatch.Draw(_empty_texture, _expRemainingBarPosition, null, Color.FromNonPremultiplied(113, 113, 113, 255), 0, Vector2.Zero, _expRemainingBarScale, SpriteEffects.None, 0);
 
-        if ((int)_lite == 0)
+        if (_profileDetail == ProfileDetail.Full)
         {
           spriteBatch.DrawString(InterfaceUtility.Vera22Font, string.Format("EXP {0}/{1}", Player.EXP, Player.GetExpGoalForNextLevel()), _expTextPosition, InterfaceUtility.EnabledTextColor());
           spriteBatch.DrawString(InterfaceUtility.Vera22Font, string.Format("STR {0}", Player.STR), _strTextPosition, InterfaceUtility.EnabledTextColor());

@@ -104,11 +104,11 @@ namespace MysticCrusade.StatusMenu
         {
             // Rows needed for two items per row, rounded up: 5 items give 3 rows, 4 items give 2,
             // an empty bag gives 0.
-            int num = ((Game1.World.Player.ItemBag.Items.Count % 2 == 0) ? (Game1.World.Player.ItemBag.Items.Count / 2) : (((Game1.World.Player.ItemBag.Items.Count + 1) / 2)));
+            var rows = Game1.World.Player.ItemBag.Items.Count % 2 == 0 ? Game1.World.Player.ItemBag.Items.Count / 2 : (Game1.World.Player.ItemBag.Items.Count + 1) / 2;
             // One extra row is reserved below the item rows for the Back entry, so the grid always
             // has at least one row even with no items.
-            var array = new MenuStateGroup[num + 1, 2];
-            this.BuiltMenuStateGraph(Game1.World.Player, array);
+            var stateGraph = new MenuStateGroup[rows + 1, 2];
+            this.BuiltMenuStateGraph(Game1.World.Player, stateGraph);
             var ExitMenuState = new MenuStateGroup(this.ItemMenuNavigationHelper, new Vector2(20 + this.ExitBorderViewport.X, 10 + this.ExitBorderViewport.Y), "Back", InterfaceUtility.EnabledTextColor());
             ExitMenuState.AButtonAction = () =>
             {
@@ -118,8 +118,8 @@ namespace MysticCrusade.StatusMenu
             // Length counts every cell of the two-column grid, so Length / 2 - 1 is the index of
             // the last row; Back goes in its left column, and the right cell of that row stays
             // null.
-            array[(array.Length / 2 - 1), 0] = ExitMenuState;
-            return array;
+            stateGraph[stateGraph.Length / 2 - 1, 0] = ExitMenuState;
+            return stateGraph;
         }
 
         private void BuiltMenuStateGraph(Player player, MenuStateGroup[,] stateGraph)
