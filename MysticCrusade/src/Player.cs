@@ -123,7 +123,7 @@ namespace MysticCrusade
 
         public bool InParty;
 
-        public Microsoft.Xna.Framework.Vector2 PlayerCenterPosOnMap(Microsoft.Xna.Framework.Vector2 mapPosition)
+        public Vector2 PlayerCenterPosOnMap(Vector2 mapPosition)
         {
             return GetPositionOnMap(mapPosition) + center;
         }
@@ -301,7 +301,7 @@ namespace MysticCrusade
         /// the Atan2 arguments are swapped, and subtracting 90 brings the result back to
         /// GetMovement's convention. An NPC to the right gives 0, and one below gives 90.
         /// </summary>
-        internal void FaceNPC(MysticCrusade.Props.NPC npc, Microsoft.Xna.Framework.Vector2 mapPosition)
+        internal void FaceNPC(Props.NPC npc, Vector2 mapPosition)
         {
             Vector2 directionVector = new Vector2(npc.GetCenterOfNPC().X - this.PlayerCenterPosOnMap(mapPosition).X,
                 PlayerCenterPosOnMap(mapPosition).Y - npc.GetCenterOfNPC().Y);

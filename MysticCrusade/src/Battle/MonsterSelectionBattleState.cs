@@ -52,7 +52,7 @@ namespace MysticCrusade.Battle {
 
             PlayerAttackMonster(attackingPlayer, monsterToAttack);
 
-            _battle.Turns.First().AddTimeUntilNextStep(((IItem)attackingPlayer.Weapon).TimeToUse);
+            _battle.Turns.First().AddTimeUntilNextStep(attackingPlayer.Weapon.TimeToUse);
             if (_battle.Target.HP > 0 && _battle.Target.BattleModifiers.CounterAttack.Active) {
                 _battle.MonstersTurnBattleState.CounterAttack = true;
                 _battle.MonstersTurnBattleState.AttackingMonster = _battle.Target as Monster;

@@ -106,7 +106,6 @@ namespace MysticCrusade.Battle
                 // this action still sets it.
                 var modifiedMenuState1 = new MenuStateGroup(_battle.MagicOrItemMenuNavigationHelper, new Vector2(_battle.LargeMenuViewport.X + 79, _battle.LargeMenuViewport.Y + 75 + index / 2 * 50), string.Format("{0,2}: {1}", player.Spells[index].ManaCost, player.Spells[index].Name), player.Spells[index].ManaCost <= player.MP ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor());
                 ICombatant caster = player;
-                var liveMonsters = _battle.Monsters.Where(m => m.HP > 0).ToList().ConvertAll<ICombatant>(m => m);
 
                 // The spell is copied into a local inside the loop so each closure keeps its own
                 // spell. The lambdas do not read player.Spells[index] when they run.
@@ -130,7 +129,6 @@ namespace MysticCrusade.Battle
                 {
                     var modifiedMenuState2 = new MenuStateGroup(_battle.MagicOrItemMenuNavigationHelper, new Vector2(_battle.LargeMenuViewport.X + _battle.LargeMenuViewport.Width / 2 + 124, _battle.LargeMenuViewport.Y + 75 + index / 2 * 50), string.Format("{0,2}: {1}", player.Spells[index + 1].ManaCost, player.Spells[index + 1].Name), player.Spells[index + 1].ManaCost <= player.MP ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor());
                     ICombatant caster2 = player;
-                    var liveMonsters2 = _battle.Monsters.Where(m => m.HP > 0).ToList().ConvertAll<ICombatant>(m => m);
 
                     ISpell selectedSpell2 = player.Spells[index + 1];
                     modifiedMenuState2.AButtonAction = () =>
@@ -200,7 +198,6 @@ namespace MysticCrusade.Battle
                 // Item entries are always drawn enabled and show the stack quantity, padded to
                 // width 2, before the name.
                 var modifiedMenuState1 = new MenuStateGroup(_battle.MagicOrItemMenuNavigationHelper, new Vector2(_battle.InfoBorderViewport.X + 120, _battle.LargeMenuViewport.Y + 75 + index / 2 * 50), string.Format("{0,2}: {1}", player.ItemBag.Items[index].Quantity, player.ItemBag.Items[index].Item.Name), InterfaceUtility.EnabledTextColor());
-                var liveMonsters = _battle.Monsters.Where(m => m.HP > 0).ToList().ConvertAll<ICombatant>(m => m);
 
                 ItemCount selectedItem = player.ItemBag.Items[index];
                 modifiedMenuState1.AButtonAction = () =>
@@ -218,7 +215,6 @@ namespace MysticCrusade.Battle
                 if (index + 1 < player.ItemBag.Items.Count)
                 {
                     var modifiedMenuState2 = new MenuStateGroup(_battle.MagicOrItemMenuNavigationHelper, new Vector2(_battle.InfoBorderViewport.X + _battle.LargeMenuViewport.Width / 2 + 124, _battle.LargeMenuViewport.Y + 75 + index / 2 * 50), string.Format("{0,2}: {1}", player.ItemBag.Items[index + 1].Quantity, player.ItemBag.Items[index + 1].Item.Name), InterfaceUtility.EnabledTextColor());
-                    var liveMonsters2 = _battle.Monsters.Where(m => m.HP > 0).ToList().ConvertAll<ICombatant>(m => m);
 
                     ItemCount selectedItem2 = player.ItemBag.Items[index + 1];
                     modifiedMenuState2.AButtonAction = () =>

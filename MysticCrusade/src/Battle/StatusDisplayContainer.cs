@@ -70,12 +70,12 @@ namespace MysticCrusade.Battle
 
                 if (statusDisplay.Player.HP > 0)
                 {
-                    MenuStateGroup enemy = new MenuStateGroup(MenuNavigationHelper, statusDisplay.TopLeftPosition, 158f);
+                    MenuStateGroup partyMember = new MenuStateGroup(MenuNavigationHelper, statusDisplay.TopLeftPosition, 158f);
                     // Copied to a local so each lambda captures its own combatant rather than the
                     // shared loop variable.
                     ICombatant activePlayer = statusDisplay.Player;
 
-                    enemy.AButtonAction = () =>
+                    partyMember.AButtonAction = () =>
                         {
                             battle.Target = activePlayer;
 
@@ -86,9 +86,9 @@ namespace MysticCrusade.Battle
                             MenuNavigationHelper.ActiveState = null;
                         };
 
-                    enemy.BButtonAction = () => battle.BattleState.Back();
+                    partyMember.BButtonAction = () => battle.BattleState.Back();
 
-                    states[0, j] = enemy;
+                    states[0, j] = partyMember;
 
                     j++;
                 }
@@ -112,10 +112,10 @@ namespace MysticCrusade.Battle
 
                 if (statusDisplay.Player.HP > 0)
                 {
-                    MenuStateGroup enemy = new MenuStateGroup(MenuNavigationHelper, statusDisplay.TopLeftPosition, 158f);
+                    MenuStateGroup partyMember = new MenuStateGroup(MenuNavigationHelper, statusDisplay.TopLeftPosition, 158f);
                     ICombatant activePlayer = statusDisplay.Player;
 
-                    enemy.AButtonAction = () =>
+                    partyMember.AButtonAction = () =>
                     {
                         battle.Target = activePlayer;
 
@@ -124,9 +124,9 @@ namespace MysticCrusade.Battle
                         MenuNavigationHelper.ActiveState = null;
                     };
 
-                    enemy.BButtonAction = () => battle.BattleState.Back();
+                    partyMember.BButtonAction = () => battle.BattleState.Back();
 
-                    states[0, j] = enemy;
+                    states[0, j] = partyMember;
 
                     j++;
                 }
@@ -141,7 +141,7 @@ namespace MysticCrusade.Battle
             {
                 // Compared as object references, so only the exact combatant instance is marked
                 // selected, whatever equality ICombatant defines.
-                statusDisplay.IsSelected = (object)statusDisplay.Player == (object)combatant;
+                statusDisplay.IsSelected = statusDisplay.Player == combatant;
             }
         }
 

@@ -55,7 +55,7 @@ namespace MysticCrusade.Props
                         }
                         else
                         {
-                            // Only ChangeLocation is handled; any other action type throws when
+                            // Only Door is handled; any other action type throws when
                             // the animation ends.
                             throw new NotImplementedException(
                                 string.Format("Oops... no code found for action type {0}.", action.GameActionType));

@@ -34,9 +34,7 @@ namespace MysticCrusade.Props {
             // Example: at 90 degrees and speed 100 over 0.5 s, the result is about (0, 50).
             var vx = _movementSpeed * (float)Math.Cos(AngleOfDirection * (Math.PI / 180));
             var vy = _movementSpeed * (float)Math.Sin(AngleOfDirection * (Math.PI / 180));
-            var tempVector = new Vector2(vx, vy) * (float)gameTime.ElapsedGameTime.TotalSeconds;
-
-            return tempVector;
+            return new Vector2(vx, vy) * (float)gameTime.ElapsedGameTime.TotalSeconds;
         }
     }
 }
