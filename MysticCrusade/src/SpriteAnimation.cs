@@ -26,16 +26,16 @@ namespace MysticCrusade
         ContentManager _content;
 
 
-        public Vector2 movementDelts = Vector2.Zero;
+        public Vector2 movementDeltas = Vector2.Zero;
 
         public SpriteAnimation()
         { }
 
-        public SpriteAnimation(ContentManager content, string path, Rectangle viewpoint)
+        public SpriteAnimation(ContentManager content, string path, Rectangle viewport)
         {
             _content = content;
             Texture = Content.Load<Texture2D>(path);
-            Viewport = viewpoint;
+            Viewport = viewport;
         }
 
         public void AnimateTexture(double angleOfDirection, Vector2 movement)
@@ -45,17 +45,17 @@ namespace MysticCrusade
             this.Direction = GetDirection(angleOfDirection);
             // Distance is totalled as absolute X plus Y, so moving in any direction advances the
             // step cycle.
-            movementDelts.Y += Math.Abs(movement.Y);
-            movementDelts.X += Math.Abs(movement.X);
+            movementDeltas.Y += Math.Abs(movement.Y);
+            movementDeltas.X += Math.Abs(movement.X);
             // Every 180 units of travel is one step cycle: the first 90 show frame 0 and the next
             // 90 show frame 2.
-            int slideCheck = (int)(movementDelts.X + movementDelts.Y) % 180;
+            int slideCheck = (int)(movementDeltas.X + movementDeltas.Y) % 180;
             // With no movement the standing frame is shown and the total is cleared, so the next
             // walk starts from frame 0.
             if (movement == Vector2.Zero)
             {
                 Slide = 1;
-                movementDelts = Vector2.Zero;
+                movementDeltas = Vector2.Zero;
             }
             else if (slideCheck < 90)
                 Slide = 0;
@@ -67,8 +67,7 @@ namespace MysticCrusade
         {
             // Picks one quarter-size cell by frame column and facing row. With a 128-wide sheet
             // and Slide 2, x = (256 + 1) / 4 = 64 and the width is 32.
-            Rectangle animationViewport = new Rectangle(((Viewport.Width * Slide) + 1)/4, ((Viewport.Height * (int)Direction) + 1) / 4, Viewport.Width/4, Viewport.Height/4);
-            return animationViewport;
+            return new Rectangle(((Viewport.Width * Slide) + 1)/4, ((Viewport.Height * (int)Direction) + 1) / 4, Viewport.Width/4, Viewport.Height/4);
         }
 
 

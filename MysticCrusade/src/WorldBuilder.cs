@@ -62,15 +62,15 @@ namespace MysticCrusade
         public World LoadWorldContentFromFile(string dataFileName)
         {
             var world = new World();
-            var wd = ReadFromWorldDataFile(string.Format(@"{0}\{1}", _worldData, dataFileName));
+            var worldData = ReadFromWorldDataFile(string.Format(@"{0}\{1}", _worldData, dataFileName));
 
             // The world's MapID is taken from the data file, not from the ID used to find it.
-            world.MapID = wd.MapID;
-            world.Map = content.Load<Texture2D>(Backgrounds[wd.MapID].TexturePath);
-            world.MapViewport = new Rectangle(0, 0, Backgrounds[wd.MapID].Width, Backgrounds[wd.MapID].Height);
+            world.MapID = worldData.MapID;
+            world.Map = content.Load<Texture2D>(Backgrounds[worldData.MapID].TexturePath);
+            world.MapViewport = new Rectangle(0, 0, Backgrounds[worldData.MapID].Width, Backgrounds[worldData.MapID].Height);
             // Collision-only objects have no texture, no animation and a zero position. They get
             // no WorldObjectID.
-            foreach (var p in wd.WorldCollisionPointDataList)
+            foreach (var p in worldData.WorldCollisionPointDataList)
             {
                 WorldObject staticObject = new WorldObject();
                 staticObject.Texture = null;
@@ -80,22 +80,22 @@ namespace MysticCrusade
                 world.WorldObjects.Add(staticObject);
             }
 
-            foreach (var p in wd.WorldRampPointDataList)
+            foreach (var p in worldData.WorldRampPointDataList)
             {
                 world.RampPoints.Add(new RampPointData(p));
             }
 
-            foreach (var p in wd.WorldBattleZoneList)
+            foreach (var p in worldData.WorldBattleZoneList)
             {
                 world.BattleZones.Add(new BattleZone(p));
             }
 
-            foreach (var sd in wd.StampDataList)
+            foreach (var sd in worldData.StampDataList)
             {
                 // The same PropInfo asset is loaded twice per stamp. The second load comes from
                 // the content manager's cache.
-                CollisionPointData cpd = LoadCollisionPointsForObject(Props[sd.StampID].PropInfoPath);
-                Animation a = LoadAnimationForObject(Props[sd.StampID].PropInfoPath);
+                CollisionPointData collisionPointData = LoadCollisionPointsForObject(Props[sd.StampID].PropInfoPath);
+                Animation animation = LoadAnimationForObject(Props[sd.StampID].PropInfoPath);
 
                 switch (sd.StampDataType)
                 {
@@ -104,22 +104,22 @@ namespace MysticCrusade
                         // become static. GameActions must not be null here.
                         if (sd.GameActions.Any())
                         {
-                            MysticCrusade.Props.InteractiveWorldObject epo = new MysticCrusade.Props.InteractiveWorldObject(a);
+                            MysticCrusade.Props.InteractiveWorldObject interactiveWorldObject = new MysticCrusade.Props.InteractiveWorldObject(animation);
                             // WorldObjectID is the object's index in WorldObjects, and that index
                             // includes the collision-only objects added before it.
-                            epo.WorldObjectID = world.WorldObjects.Count; 
-                            epo.Texture = content.Load<Texture2D>(Props[sd.StampID].TexturePath);
-                            epo.Layer = sd.Layer;
-                            epo.Position = new Vector2(sd.X, sd.Y);
-                            epo.CollisionPointData = cpd;
-                            epo.InteractionType = sd.StampInteractionType;
-                            epo.GameActions = sd.GameActions;
-                            epo.OnLoad = sd.OnLoad;
-                            epo.UniqueName = sd.UniqueName;
+                            interactiveWorldObject.WorldObjectID = world.WorldObjects.Count; 
+                            interactiveWorldObject.Texture = content.Load<Texture2D>(Props[sd.StampID].TexturePath);
+                            interactiveWorldObject.Layer = sd.Layer;
+                            interactiveWorldObject.Position = new Vector2(sd.X, sd.Y);
+                            interactiveWorldObject.CollisionPointData = collisionPointData;
+                            interactiveWorldObject.InteractionType = sd.StampInteractionType;
+                            interactiveWorldObject.GameActions = sd.GameActions;
+                            interactiveWorldObject.OnLoad = sd.OnLoad;
+                            interactiveWorldObject.UniqueName = sd.UniqueName;
                             // The on-load action runs after every field is set and before the
                             // object joins the world.
-                            epo.ProcessOnLoadAction();
-                            world.WorldObjects.Add(epo);
+                            interactiveWorldObject.ProcessOnLoadAction();
+                            world.WorldObjects.Add(interactiveWorldObject);
                         }
                         else
                         {
@@ -128,8 +128,8 @@ namespace MysticCrusade
                             staticObject.Texture = content.Load<Texture2D>(Props[sd.StampID].TexturePath);
                             staticObject.Layer = sd.Layer;
                             staticObject.Position = new Vector2(sd.X, sd.Y);
-                            staticObject.CollisionPointData = cpd;
-                            staticObject.Animation = a;
+                            staticObject.CollisionPointData = collisionPointData;
+                            staticObject.Animation = animation;
                             staticObject.OnLoad = sd.OnLoad;
                             staticObject.UniqueName = sd.UniqueName;
                             staticObject.ProcessOnLoadAction();
@@ -139,12 +139,12 @@ namespace MysticCrusade
                     // A door carries the target map ID, map position, player position and
                     // direction used when it is entered.
                     case StampDataType.Door:
-                        var door = new MysticCrusade.Props.Door(a);
+                        var door = new MysticCrusade.Props.Door(animation);
                             door.WorldObjectID = world.WorldObjects.Count; 
                             door.Texture = content.Load<Texture2D>(Props[sd.StampID].TexturePath);
                             door.Layer = sd.Layer;
                             door.Position = new Vector2(sd.X, sd.Y);
-                            door.CollisionPointData = cpd;
+                            door.CollisionPointData = collisionPointData;
                             door.InteractionType = sd.StampInteractionType;
                             door.GameActions = sd.GameActions;
                             door.MapID = sd.MapID;
@@ -162,8 +162,8 @@ namespace MysticCrusade
                         var npc =  new MysticCrusade.Props.NPC(content, Props[sd.StampID].TexturePath, new Vector2(sd.X, sd.Y));
                         npc.WorldObjectID = world.WorldObjects.Count; 
                         npc.Layer = sd.Layer;
-                            npc.CollisionPointData = cpd;
-                            npc.Animation = a;
+                            npc.CollisionPointData = collisionPointData;
+                            npc.Animation = animation;
                             npc.Name = sd.Name;
                             npc.InteractionType = sd.StampInteractionType;
                             npc.GameActions = sd.GameActions;
