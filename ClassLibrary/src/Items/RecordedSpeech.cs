@@ -109,23 +109,22 @@ namespace ClassLibrary.Items
 
             StringBuilder message = new StringBuilder("A motivational speech begins to play...\n");
             int time;
-            // Despite the loop variable's name, this pass walks the player list. Example: a player
-            // slowed with 200 left gets Haste of 300 and Slow set to 0, while one that is not
-            // slowed gets the full 500.
-            foreach (ICombatant monster in targetPlayers)
+            // Example: a player slowed with 200 left gets Haste of 300 and Slow set to 0, while one
+            // that is not slowed gets the full 500.
+            foreach (ICombatant player in targetPlayers)
             {
                 time = 500;
 
-                if (monster.BattleModifiers.Slow.Active)
+                if (player.BattleModifiers.Slow.Active)
                 {
-                    time -= monster.BattleModifiers.Slow.Duration;
-                    monster.BattleModifiers.Slow.Duration = 0;
+                    time -= player.BattleModifiers.Slow.Duration;
+                    player.BattleModifiers.Slow.Duration = 0;
                 }
 
                 // Haste is changed in place on the combatant's own modifier object, and that same
                 // object is passed on to the event record.
-                monster.BattleModifiers.Haste.Duration = time;
-                battleEventInformation.AddModifierForCombatant(monster, monster.BattleModifiers.Haste);
+                player.BattleModifiers.Haste.Duration = time;
+                battleEventInformation.AddModifierForCombatant(player, player.BattleModifiers.Haste);
             }
             // The verb follows the list size: one player gives is, and any other count, including
             // zero, gives are.

@@ -15,18 +15,18 @@ namespace ClassLibrary.Spells {
         public override BattleEventInformation Activate(ICombatant enchanter, ICombatant target) {
             var battleEventResults = new BattleEventInformation();
 
-            var turns = 500;
+            var duration = 500;
             // Haste and Slow offset each other: the remaining Haste is subtracted and Haste is
             // zeroed. For example, 200 Haste left gives Slow 300. Haste above 500 gives a negative
             // Slow duration, which the next UpdateModifers clamps to 0.
             if (target.BattleModifiers.Haste.Active)
             {
-                turns -= target.BattleModifiers.Haste.Duration;
+                duration -= target.BattleModifiers.Haste.Duration;
                 target.BattleModifiers.Haste.Duration = 0;
             }
             // Slow.Active is not set here. It turns on at the next UpdateModifers, which also
             // drops Haste from ModifierOrder.
-            target.BattleModifiers.Slow.Duration = turns;
+            target.BattleModifiers.Slow.Duration = duration;
             battleEventResults.AddModifierForCombatant(target, target.BattleModifiers.Slow);
             battleEventResults.Message = string.Format("{0} is now slower.\n", target.Name);
 
