@@ -42,15 +42,15 @@ namespace MysticCrusade
 
             // Entries are placed at fixed screen coordinates 130 px apart; they do not follow the
             // viewport size.
-            InteractiveControl.MenuStateGroup Start = new InteractiveControl.MenuStateGroup(menuNavigationHelper,
+            MenuStateGroup Start = new MenuStateGroup(menuNavigationHelper,
                 new Vector2(555, 230),
                 "Start", Color.Yellow);
 
-            InteractiveControl.MenuStateGroup Credits = new InteractiveControl.MenuStateGroup(menuNavigationHelper,
+            MenuStateGroup Credits = new MenuStateGroup(menuNavigationHelper,
                 new Vector2(555, 360),
                 "Credits", Color.Yellow);
 
-            InteractiveControl.MenuStateGroup Quit = new InteractiveControl.MenuStateGroup(menuNavigationHelper,
+            MenuStateGroup Quit = new MenuStateGroup(menuNavigationHelper,
                 new Vector2(555, 490),
                 "Quit", Color.Yellow);
 
@@ -152,12 +152,12 @@ namespace MysticCrusade
         {
             if (ShowCredits)
             {
-                SpriteFont vera20 = InterfaceUtility.Vera40Font;
+                SpriteFont creditsFont = InterfaceUtility.Vera40Font;
                 string creditsString = string.Format("Developers: Sam and Alex Doe{0}Artwork: First Seed Material{0}         www.artwork-site.example/fsm/{0}{0}Follow us at www.game-site.example or{0}studio-blog.example{0}{0}Press B to return", Environment.NewLine);
                 Vector2 creditsScreenPos = new Vector2(20, 200);
                 spriteBatch.Draw(background, backgroundDestViewport, backgroundViewport, Color.White);
                 spriteBatch.Draw(titleMenuBanner, titlePosition, titleMenuBannerViewport, Color.White);
-                spriteBatch.DrawString(vera20, creditsString, creditsScreenPos, Color.Yellow);
+                spriteBatch.DrawString(creditsFont, creditsString, creditsScreenPos, Color.Yellow);
                 // Returning here keeps the menu from drawing over the credits.
                 return;
             }

@@ -42,12 +42,12 @@ namespace MysticCrusade
         public bool BuyMode = true;
         private string playersGold;
 
-        private List<ClassLibrary.Interfaces.IItem> _thingsToBuy;
+        private List<IItem> _thingsToBuy;
         #endregion
 
         #region Properties
 
-        public Microsoft.Xna.Framework.Content.ContentManager Content { get; set; } 
+        public ContentManager Content { get; set; } 
         public bool ShowStore;
 
         #endregion

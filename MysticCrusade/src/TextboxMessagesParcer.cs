@@ -61,9 +61,9 @@ namespace MysticCrusade
                 string newMessage1 = string.Empty;
                 string newMessage2 = string.Empty;
                 int i = split.Length;
-                bool flag = false;
+                bool fits = false;
                 
-                while (!flag)
+                while (!fits)
                 {
                     i--;
 
@@ -81,7 +81,7 @@ namespace MysticCrusade
                         newMessage2 += split[j] + '\n';
                     }
 
-                    flag = InterfaceUtility.Vera32Font.MeasureString(newMessage1.TrimEnd('\n')).Y <= _messageBox.Y;
+                    fits = InterfaceUtility.Vera32Font.MeasureString(newMessage1.TrimEnd('\n')).Y <= _messageBox.Y;
                 }
 
                 SplitUpAndAddToTextboxMessages(newMessage1);
@@ -94,9 +94,9 @@ namespace MysticCrusade
                 string newMessage1 = string.Empty;
                 string newMessage2 = string.Empty;
                 int i = split.Length;
-                bool flag = false;
+                bool fits = false;
 
-                while (!flag)
+                while (!fits)
                 {
                     i--;
 
@@ -118,7 +118,7 @@ namespace MysticCrusade
                     if (i == 1 || InterfaceUtility.Vera32Font.MeasureString(newMessage1.TrimEnd(' ')).X <= _messageBox.X)
                     {
                         message = message.Remove(0, newMessage1.TrimEnd(' ').Length);
-                        flag = true;
+                        fits = true;
                     }
                 }
                 SplitUpAndAddToTextboxMessages(newMessage1.TrimEnd(' ') + '\n' + newMessage2.TrimEnd(' '));
