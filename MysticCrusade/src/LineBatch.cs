@@ -39,10 +39,10 @@ namespace MysticCrusade
             // The texture is scaled to the segment length along X and rotated by the segment angle
             // around its top-left corner, giving a line one pixel thick. Example: (0,0) to (3,4)
             // gives length 5 and an angle of about 0.93 rad.
-            float r = (float)Math.Atan2(point2.Y - point1.Y, point2.X - point1.X);
+            float angle = (float)Math.Atan2(point2.Y - point1.Y, point2.X - point1.X);
             float distance = (point2 - point1).Length();
 
-            batch.Draw(_empty_texture, point1, null, color, r, Vector2.Zero, new Vector2(distance, 1), SpriteEffects.None, Layer);
+            batch.Draw(_empty_texture, point1, null, color, angle, Vector2.Zero, new Vector2(distance, 1), SpriteEffects.None, Layer);
         }
     }
 }

@@ -70,7 +70,6 @@ namespace MysticCrusade.Battle
                     if (targetAllItem.TargetsTeam == Team.OpposingTeam ||
                         targetAllItem.TargetsTeam == Team.AllTeams)
                     {
-                        int visiableMonsters = 0;
                         // Slots are 400 wide and centred on x = 640. For example, with 2 monsters
                         // left = 240, so they sit at 240 and 640. Each slot uses the monster's
                         // index, so a defeated monster leaves a gap and the others do not move.
@@ -80,7 +79,6 @@ namespace MysticCrusade.Battle
                             if (_battle.Monsters[i].HP > 0)
                             {
                                 menuStates.Add(new MenuState(new Vector2(left + i * 400.0f, 190), _battle.Monsters[i], _battle.Monsters[i].TextureViewport));
-                                visiableMonsters++;
                             }
                         }
                     }
@@ -88,14 +86,12 @@ namespace MysticCrusade.Battle
                     if (targetAllItem.TargetsTeam == Team.CurrentTeam ||
                         targetAllItem.TargetsTeam == Team.AllTeams)
                     {
-                        int visiablePlayers = 0;
                         for (int i = 0; i < _battle.StatusDisplayContainer.statusDisplays.Count(); ++i)
                         {
                             var statusDisplay = _battle.StatusDisplayContainer.statusDisplays[i];
                             if (statusDisplay.Player.HP > 0)
                             {
                                 menuStates.Add(new MenuState(statusDisplay.TopLeftPosition, 158.0f));
-                                visiablePlayers++;
                             }
                         }
                     }

@@ -58,7 +58,6 @@ namespace MysticCrusade.Battle {
                     var newStates = new System.Collections.Generic.List<MenuState>();
                     if (spellTargetAll.TargetsTeam == Team.OpposingTeam ||
                         spellTargetAll.TargetsTeam == Team.AllTeams) {//Target all of the Monsters.
-                        var currentRow = 0;
                         // Centers the row of monsters, which are 400 apart, on x = 640. Example: 2
                         // monsters gives 640 - 400 = 240, so they are at 240 and 640. The count
                         // includes dead monsters, so the live ones keep their slots.
@@ -71,7 +70,6 @@ namespace MysticCrusade.Battle {
                                         _battle.Monsters[i], _battle.Monsters[i].TextureViewport
                                     )
                                 );
-                                currentRow++;
                             }
                         }
                     }
@@ -79,7 +77,6 @@ namespace MysticCrusade.Battle {
                     // target group.
                     if (spellTargetAll.TargetsTeam == Team.CurrentTeam ||
                         spellTargetAll.TargetsTeam == Team.AllTeams) {//Target all of the players.
-                        var currentRow = 0;
                         for (var i = 0;
                             i < _battle.StatusDisplayContainer.statusDisplays.Count();
                             i++) {
@@ -91,7 +88,6 @@ namespace MysticCrusade.Battle {
                                         158
                                     )
                                 );
-                                currentRow++;
                             }
                         }
                     }
