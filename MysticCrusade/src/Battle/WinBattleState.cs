@@ -99,10 +99,10 @@ namespace MysticCrusade.Battle
                     gold += m.Gold;
                     foreach (var item in m.Loot.Items)
                     {
-                        // r is 1..100 and must be strictly below LootChance. So a chance of 50
+                        // roll is 1..100 and must be strictly below LootChance. So a chance of 50
                         // drops 49% of the time, and 1 or less never drops.
-                        var r = Game1.Random.Next(100) + 1;
-                        if (r < item.LootChance)
+                        var roll = Game1.Random.Next(100) + 1;
+                        if (roll < item.LootChance)
                         {
                    
                             // Drops are merged by item Name.

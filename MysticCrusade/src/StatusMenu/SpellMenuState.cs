@@ -202,10 +202,10 @@ namespace MysticCrusade.StatusMenu
 
         private MenuStateGroup[,] BuildSpellMenuStateGraph()
         {
-            // This is the number of grid rows, which is the spell count rounded up to a pair: 5
+            // The number of grid rows is the spell count rounded up to a pair: 5
             // spells give 3 rows. One more row is allocated below for Back.
-            int widthSize = selectedPlayer.Spells.Count % 2 == 0 ? selectedPlayer.Spells.Count / 2 : (selectedPlayer.Spells.Count + 1) / 2;
-            MenuStateGroup[,] states = new MenuStateGroup[widthSize + 1, 2];
+            int rows = selectedPlayer.Spells.Count % 2 == 0 ? selectedPlayer.Spells.Count / 2 : (selectedPlayer.Spells.Count + 1) / 2;
+            MenuStateGroup[,] states = new MenuStateGroup[rows + 1, 2];
             BuiltMenuStateGraph(selectedPlayer, states);
 
             MenuStateGroup back = new MenuStateGroup(SpellMenuNavigationHelper, new Vector2(ExitBorderViewport.X + 20, ExitBorderViewport.Y + 10), "Back", InterfaceUtility.EnabledTextColor());
@@ -234,19 +234,19 @@ namespace MysticCrusade.StatusMenu
                 // A spell is drawn in the enabled colour only when it can be cast right now. It
                 // can also become uncastable later, so PlayerUsesSpell checks both conditions
                 // again.
-                MenuStateGroup middleMenu = new MenuStateGroup(SpellMenuNavigationHelper, menuStart + new Vector2(69f, 90 + (i / 2) * 50),
+                MenuStateGroup leftMenu = new MenuStateGroup(SpellMenuNavigationHelper, menuStart + new Vector2(69f, 90 + (i / 2) * 50),
                     GetSpellMenuText(spells[i]),
                     spells[i].CanUseOutsideOfBattle && player.MP >= spells[i].ManaCost ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor(), InterfaceUtility.Vera32Font);
                 // The spell is copied into a local so that each lambda captures its own spell and
                 // not the loop index.
                 var spell = spells[i];
-                middleMenu.AButtonAction = () => { PlayerUsesSpell(spell); };
-                middleMenu.OnFocusAction = () => { spellInfo = spell.Info; };
+                leftMenu.AButtonAction = () => { PlayerUsesSpell(spell); };
+                leftMenu.OnFocusAction = () => { spellInfo = spell.Info; };
                 // Pressing B or Left in the left column returns to player selection. The right
                 // column only reacts to B, so Left there can move within the grid.
-                middleMenu.BButtonAction = middleMenu.LeftButtonAction = () => { _isSelectingPlayer = true; TitleInfo = "Spells"; spellInfo = string.Empty; SpellMenuNavigationHelper.ActiveState = null; };
+                leftMenu.BButtonAction = leftMenu.LeftButtonAction = () => { _isSelectingPlayer = true; TitleInfo = "Spells"; spellInfo = string.Empty; SpellMenuNavigationHelper.ActiveState = null; };
 
-                stateGraph[i / 2, 0] = middleMenu;
+                stateGraph[i / 2, 0] = leftMenu;
 
                 if (i + 1 < spells.Count)
                 {
