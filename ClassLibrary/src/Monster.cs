@@ -370,11 +370,11 @@ namespace ClassLibrary
         {
             // Same uniform pick among living combatants as the player choice above, with the same
             // need for at least one combatant with HP above zero.
-            ICombatant[] livingPlayers = monsters.Where(p => p.HP > 0).ToArray();
+            ICombatant[] livingMonsters = monsters.Where(m => m.HP > 0).ToArray();
 
-            int playerToAttack = Random.Next(0, livingPlayers.Count());
+            int monsterToInteractWith = Random.Next(0, livingMonsters.Count());
 
-            return livingPlayers[playerToAttack];
+            return livingMonsters[monsterToInteractWith];
         }
 
         /// <summary>
