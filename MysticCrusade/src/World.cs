@@ -729,8 +729,6 @@ namespace MysticCrusade
 
         public CollisionType CollisionWithWorldObject(Vector2 movement, WorldObject worldObject, ref InteractiveObject objectHit)
         {            
-            // totalTests only counts edge pair tests and is never returned.
-            int totalTests = 0;
             
             Rectangle woRect = worldObject.GetRectangle(MapPosition);
                         
@@ -757,23 +755,22 @@ namespace MysticCrusade
             {
                 if (closeWo.IsVisible)
                 {
-                    List<Vector2> scCollisionPoints = new List<Vector2>(closeWo.CollisionPointData.CollisionPoints);
-                    for (int i = 0; i < scCollisionPoints.Count; i++) 
-                        scCollisionPoints[i] = scCollisionPoints[i] + closeWo.GetPositionOnMap(MapPosition);
+                    List<Vector2> closeWoCollisionPoints = new List<Vector2>(closeWo.CollisionPointData.CollisionPoints);
+                    for (int i = 0; i < closeWoCollisionPoints.Count; i++) 
+                        closeWoCollisionPoints[i] = closeWoCollisionPoints[i] + closeWo.GetPositionOnMap(MapPosition);
 
                     // Open shapes start at 1 so no closing edge from the last point back to the
                     // first is tested; looped shapes start at 0 to include it. Each outline
                     // follows its own object's Loop flag.
-                    for (int a = closeWo.CollisionPointData.Loop ? 0 : 1; a < scCollisionPoints.Count; a++)
+                    for (int a = closeWo.CollisionPointData.Loop ? 0 : 1; a < closeWoCollisionPoints.Count; a++)
                     {
-                        Vector2 point1 = scCollisionPoints[a];
-                        Vector2 point2 = scCollisionPoints[(a == 0) ? scCollisionPoints.Count - 1 : a - 1];
+                        Vector2 point1 = closeWoCollisionPoints[a];
+                        Vector2 point2 = closeWoCollisionPoints[(a == 0) ? closeWoCollisionPoints.Count - 1 : a - 1];
 
                         for (int b = worldObject.CollisionPointData.Loop ? 0 : 1; b < woCollisionPoints.Count; b++)
                         {
                             Vector2 point3 = woCollisionPoints[b];
                             Vector2 point4 = woCollisionPoints[(b == 0) ? woCollisionPoints.Count - 1 : b - 1];
-                            totalTests++;
 
                             if (Line.Intersect(point1, point2, point3, point4)) //collision
                             {

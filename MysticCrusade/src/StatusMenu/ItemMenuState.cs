@@ -124,9 +124,9 @@ namespace MysticCrusade.StatusMenu
 
         private void BuiltMenuStateGraph(Player player, MenuStateGroup[,] stateGraph)
         {
-            Vector2 vector = new Vector2(this.LargeMenuViewport.X, this.LargeMenuViewport.Y - 25);
-            this.CountItemTextPositionLeft = vector + new Vector2(15, 40);
-            this.CountItemTextPositionRight = vector + new Vector2(this.LargeMenuViewport.Width / 2, 40);
+            Vector2 menuStart = new Vector2(this.LargeMenuViewport.X, this.LargeMenuViewport.Y - 25);
+            this.CountItemTextPositionLeft = menuStart + new Vector2(15, 40);
+            this.CountItemTextPositionRight = menuStart + new Vector2(this.LargeMenuViewport.Width / 2, 40);
             // Items usable outside battle are placed first, so index i maps to row i / 2 and
             // column i % 2 in that order.
             List<ItemCount> itemsInOrderOfAvailability = this.GetItemsInOrderOfAvailability();
@@ -134,7 +134,7 @@ namespace MysticCrusade.StatusMenu
             // so an odd count leaves the last item row's right cell null.
             for (int i = 0; i < itemsInOrderOfAvailability.Count; i += 2)
             {
-                var itemLeft = new MenuStateGroup(this.ItemMenuNavigationHelper, vector + new Vector2(101, 90 + i / 2 * 50), GetItemMenuText(itemsInOrderOfAvailability[i]), itemsInOrderOfAvailability[i].Item.CanUseOutsideOfBattle ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor(), InterfaceUtility.Vera32Font);
+                var itemLeft = new MenuStateGroup(this.ItemMenuNavigationHelper, menuStart + new Vector2(101, 90 + i / 2 * 50), GetItemMenuText(itemsInOrderOfAvailability[i]), itemsInOrderOfAvailability[i].Item.CanUseOutsideOfBattle ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor(), InterfaceUtility.Vera32Font);
                 // Copied into a local so each closure keeps its own item rather than reading the
                 // shared list later.
                 ItemCount item = itemsInOrderOfAvailability[i];
@@ -150,7 +150,7 @@ namespace MysticCrusade.StatusMenu
 
                 if (i + 1 < itemsInOrderOfAvailability.Count)
                 {
-                    var itemRight = new MenuStateGroup(this.ItemMenuNavigationHelper, vector + new Vector2(this.LargeMenuViewport.Width / 2 + 86, 90 + i / 2 * 50), GetItemMenuText(itemsInOrderOfAvailability[i + 1]), itemsInOrderOfAvailability[i + 1].Item.CanUseOutsideOfBattle ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor(), InterfaceUtility.Vera32Font);
+                    var itemRight = new MenuStateGroup(this.ItemMenuNavigationHelper, menuStart + new Vector2(this.LargeMenuViewport.Width / 2 + 86, 90 + i / 2 * 50), GetItemMenuText(itemsInOrderOfAvailability[i + 1]), itemsInOrderOfAvailability[i + 1].Item.CanUseOutsideOfBattle ? InterfaceUtility.EnabledTextColor() : InterfaceUtility.DisabledTextColor(), InterfaceUtility.Vera32Font);
                     ItemCount item2 = itemsInOrderOfAvailability[i + 1];
                     itemRight.AButtonAction = () =>
                     {
